@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace MiniFramework.Editor
+{
+    public class EditEntityInfo : MonoBehaviour
+    {
+    }
+}

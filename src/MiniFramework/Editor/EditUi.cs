@@ -1,0 +1,11 @@
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+using DG.Tweening;
+
+namespace MiniFramework.Editor
+{
+    public class EditUi : BaseView
+    {
+    }
+}

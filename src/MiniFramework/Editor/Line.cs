@@ -1,0 +1,5 @@
+using UnityEngine;
+namespace MiniFramework.Editor {
+	public class Line : EntityLogic {
+	}
+}

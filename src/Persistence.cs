@@ -1,0 +1,37 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.SceneManagement;
+
+public class Persistence : MonoBehaviour
+{
+    public Font font_zh;
+
+    public List<Sprite> img_zh, img_en;
+
+    public static Persistence Ins = null;
+
+    private void Awake()
+    {
+        // Each new instance overwrites Ins.
+        Ins = this;
+        DontDestroyOnLoad(gameObject);
+    }
+
+    public static void LoadScene(API.Scene scene, UnityAction action)
+    {
+        Ins.StartCoroutine(Ins.Load(scene,action));
+    }
+
+    IEnumerator Load(API.Scene scene,UnityAction action)
+    {
+        // Any scene other than Game loads DressScene.
+        int index = scene == API.Scene.Game ? 0 : 1;
+        var asy= SceneManager.LoadSceneAsync(index==0?"GameScene":"DressScene");
+        yield return asy;
+        // The callback runs only after the scene has finished loading.
+        if(null!=action)
+            action();
+    }
+}

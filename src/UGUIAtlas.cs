@@ -1,0 +1,24 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.U2D;
+
+public class UGUIAtlas
+{
+    public enum AtlasType 
+    {
+        Game,
+    }
+
+    private static Dictionary<AtlasType, SpriteAtlas> atlas = new Dictionary<AtlasType, SpriteAtlas>();
+
+    public static Sprite GetSprite(AtlasType type, string name)
+    {
+        // Loaded once per type and cached. The path uses the enum name, e.g. UI/Atlas/Game.
+        if(!atlas.ContainsKey(type))
+        {
+            atlas[type] = Resources.Load<SpriteAtlas>("UI/Atlas/" + type.ToString());
+        }
+        
+        return atlas[type].GetSprite(name);
+    }
+}
