@@ -128,8 +128,9 @@ namespace UnityEngine
     public class Material : Object
     {
         [NonSerialized] Dictionary<string, object> props = new Dictionary<string, object>();
+        Material() : this((Shader)null) { }
         public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : ""; }
-        public Material(Material source) { CopyPropertiesFromMaterial(source); shader = source.shader; name = source.name; }
+        public Material(Material source) { CopyPropertiesFromMaterial(source); shader = source.shader; name = source.name; renderQueue = source.renderQueue; shaderKeywords = source.shaderKeywords; }
         public Shader shader { get; set; }
         public int renderQueue { get; set; } = 3000;
         public string[] shaderKeywords { get; set; } = new string[0];

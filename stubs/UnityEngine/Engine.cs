@@ -24,6 +24,12 @@ namespace UnityStub
         /// <summary>Exceptions thrown by the scripts' messages and callbacks (Unity logs them and goes on).</summary>
         public static readonly List<Exception> Exceptions = new List<Exception>();
         public static int Frame { get; private set; }
+        /// <summary>The stand-ins' settings ("name" = "value"), given by the Player's --set flags or by a test.</summary>
+        public static readonly Dictionary<string, string> Settings = new Dictionary<string, string>();
+        public static string Setting(string name, string defaultValue = null)
+        {
+            return Settings.TryGetValue(name, out var v) ? v : defaultValue;
+        }
 
         static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
@@ -41,6 +47,11 @@ namespace UnityStub
             PersistentDataPath = persistentDataPath;
             StreamingAssetsPath = streamingAssetsPath;
             Directory.CreateDirectory(persistentDataPath);
+            foreach (var go in objects)
+            {
+                foreach (var c in go.components) c.destroyed = true;
+                go.destroyed = true;
+            }
             objects.Clear(); behaviours.Clear(); routines.Clear(); invokes.Clear(); destroyQueue.Clear(); sceneLoads.Clear();
             keysUp.Clear(); Reports.Clear(); Exceptions.Clear();
             Frame = 0;
@@ -181,8 +192,8 @@ namespace UnityStub
             if (obj is GameObject go)
             {
                 if (!go.isAsset && go.activeInHierarchy) Deactivate(go);
-                DestroyTree(go);
                 go.transform.AttachTo(null);
+                DestroyTree(go);
             }
             else if (obj is Component c && !(c is Transform))
             {

@@ -1,0 +1,26 @@
+// Stand-in for the Google Play Games plugin (not the plugin): only the types its two files copied into src/GooglePlayGames
+// rest on. Nothing in src reads a profile.
+namespace GooglePlayGames
+{
+    public class PlayGamesUserProfile
+    {
+        protected PlayGamesUserProfile(string displayName, string playerId, string avatarUrl)
+        {
+        }
+    }
+}
+
+namespace GooglePlayGames.BasicApi
+{
+    /// <summary>A call's status: above zero is a success.</summary>
+    public enum ResponseStatus
+    {
+        Success = 1,
+        SuccessWithStale = 2,
+        LicenseCheckFailed = -1,
+        InternalError = -2,
+        NotAuthorized = -3,
+        VersionUpdateRequired = -4,
+        Timeout = -5,
+    }
+}
