@@ -218,7 +218,7 @@ public class DressUpView : BaseView
                                 RefreshItemByType(type);
                                 MsgHandle.Instance.Dispatcher(Define.Msg.SHOW_DRESS_EFF, 0);
 
-                                DeltaDNAEventHelper.TrackRewardedVideoEvent(MagicTavernHelper.Level, AdsManager.ERewardVideoType.GetSkin_shop.ToString(),
+                                DeltaDNAEventHelper.TrackRewardedVideoEvent(RenveVanHelper.Level, AdsManager.ERewardVideoType.GetSkin_shop.ToString(),
                                 UserData.RewardType.Skin.ToString(), 1);
 
                             }
@@ -289,7 +289,7 @@ public class DressUpView : BaseView
                                 RefreshItemByType(type);
                                 IsClick = false;
 
-                                DeltaDNAEventHelper.TrackRewardedVideoEvent(MagicTavernHelper.Level, AdsManager.ERewardVideoType.GetFurniture_shop.ToString(),
+                                DeltaDNAEventHelper.TrackRewardedVideoEvent(RenveVanHelper.Level, AdsManager.ERewardVideoType.GetFurniture_shop.ToString(),
                                 UserData.RewardType.Furniture.ToString(), 1);
                             }
                             else

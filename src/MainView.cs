@@ -7,7 +7,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Widget;
+using static Widget;
 using Random = UnityEngine.Random;
 
 /// <summary>

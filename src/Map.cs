@@ -136,7 +136,7 @@ public class Map : MonoBehaviour
             {
                 UIManager.CloseWindow<ResLoadView>();
 
-                if (t == ResManager.FailedType.NoNetwork)
+                if (t == ResManager.FailedType.NetNotReachable)
                 {
                     UserData.Single.SendNetConnectMt(UserData.NetConnect.not_connect);
                     MessageBox.Create(Common.GetString("10013"));
@@ -192,7 +192,7 @@ public class Map : MonoBehaviour
             {
                 loadView = null;
                 UIManager.CloseWindow<ResLoadView>();
-                if (t == ResManager.FailedType.NoNetwork)
+                if (t == ResManager.FailedType.NetNotReachable)
                 {
                     MessageBox.Create(Common.GetString("10013"));
                     UserData.Single.SendNetConnectMt(UserData.NetConnect.not_connect);

@@ -26,8 +26,8 @@ public class Persistence : MonoBehaviour
 
     IEnumerator Load(API.Scene scene,UnityAction action)
     {
-        // Any scene other than Game loads DressScene.
-        int index = scene == API.Scene.Game ? 0 : 1;
+        // Any scene other than GAMESCENE loads DressScene.
+        int index = scene == API.Scene.GAMESCENE ? 0 : 1;
         var asy= SceneManager.LoadSceneAsync(index==0?"GameScene":"DressScene");
         yield return asy;
         // The callback runs only after the scene has finished loading.

@@ -318,7 +318,7 @@ public class ResultCView : BaseView
             MsgHandle.Instance.Dispatcher<bool>(Define.Msg.SHOW_OR_SHIDE_GOLD, false);
             MsgHandle.Instance.Dispatcher(Define.Msg.GAME_START_MT_TAG, UserData.GameStartType.SUCCESS_RESET);
             DeltaDNAEventHelper.TrackLevelReplayEvent(Map.currRoomId);
-            UserData.Single.SendGameStartMt();
+            UserData.Single.SendGameStartMt(0);
         }
     }
 

@@ -5,7 +5,6 @@ using DG.Tweening;
 using MiniFramework;
 using UnityEngine;
 using UnityEngine.UI;
-using Widget;
 
 /// <summary>
 /// Result screen shown after a level is won. It grants the level coins, offers a video to multiply
@@ -347,7 +346,7 @@ public class ResultDView : BaseView
         MsgHandle.Instance.Dispatcher(Define.Msg.GAME_START_MT_TAG, UserData.GameStartType.SUCCESS_RESET);
 
         DeltaDNAEventHelper.TrackLevelReplayEvent(Map.currRoomId);
-        UserData.Single.SendGameStartMt();
+        UserData.Single.SendGameStartMt(0);
     }
 
     void OnEnable()

@@ -2,7 +2,7 @@ using DG.Tweening;
 using MiniFramework;
 using UnityEngine;
 using UnityEngine.UI;
-using Widget;
+using static Widget;
 
 /// <summary>
 /// Daily sign-in window. args[0] is the index of today's reward, from 0 to 6. Claimed days come

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using MiniFramework;
-using Widget;
+using static Widget;
 using UnityEngine.UI;
 
 /// <summary>

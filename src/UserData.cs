@@ -848,7 +848,7 @@ public class UserData
 
 
 
-    static MiniFramework.GllobalDelegate<GameStartType> qe;
+    static GllobalDelegate<GameStartType> qe;
     /// <summary>
     /// 购买
     /// </summary>

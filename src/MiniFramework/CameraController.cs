@@ -123,9 +123,9 @@ namespace MiniFramework
                 _saveCd = _cd.Clone();
             }
             Ray r = _myCamera.ViewportPointToRay(new Vector3(0, 0, 0));
-            _saveCd.miP = Util.GetIntersectWithLineAndPlane(r.GetPoint(0), r.direction, Vector3.forward, Vector3.zero);
+            _saveCd.miP = Utils.GetIntersectWithLineAndPlane(r.GetPoint(0), r.direction, Vector3.forward, Vector3.zero);
             Ray r1 = _myCamera.ViewportPointToRay(new Vector3(1, 1, 0));
-            _saveCd.maP = Util.GetIntersectWithLineAndPlane(r1.GetPoint(0), r1.direction, Vector3.forward, Vector3.zero);
+            _saveCd.maP = Utils.GetIntersectWithLineAndPlane(r1.GetPoint(0), r1.direction, Vector3.forward, Vector3.zero);
             return JsonUtility.ToJson(_saveCd, true);
         }
 
@@ -142,7 +142,7 @@ namespace MiniFramework
                 _myCamera.fieldOfView = d.cv;
             }
 
-            Vector3 toward = Util.GetIntersectWithLineAndPlane(_trs.position, _trs.forward, Vector3.forward, Vector3.zero);
+            Vector3 toward = Utils.GetIntersectWithLineAndPlane(_trs.position, _trs.forward, Vector3.forward, Vector3.zero);
             _towardPos = toward;
             _towardToStartPos = _trs.position - toward;
             UpdateData();
@@ -211,13 +211,13 @@ namespace MiniFramework
                 if (_myCamera.aspect < designAspect)
                 {
                     toward = Vector3.forward + Vector3.right * tan * a;
-                    to = Util.GetIntersectWithLineAndPlane(_cd.maP, toward, Vector3.right, Vector3.zero);
+                    to = Utils.GetIntersectWithLineAndPlane(_cd.maP, toward, Vector3.right, Vector3.zero);
                     this.transform.localPosition = new Vector3(localP.x, localP.y + offet, to.z);
                 }
                 else
                 {
                     toward = Vector3.forward + Vector3.up * tan;
-                    to = Util.GetIntersectWithLineAndPlane(_cd.miP, toward, Vector3.up, Vector3.zero);
+                    to = Utils.GetIntersectWithLineAndPlane(_cd.miP, toward, Vector3.up, Vector3.zero);
                     this.transform.localPosition = new Vector3(localP.x, localP.y + offet, -Mathf.Abs(to.z));
                 }
             }

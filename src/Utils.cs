@@ -1,8 +1,10 @@
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
 using UnityEngine;
+using UnityEngine.UI;
 
-namespace MiniFramework
-{
-    public class Util
+    public class Utils
     {
         public static void RemoveAllChildren(Transform trs)
         {
@@ -83,5 +85,60 @@ namespace MiniFramework
             }
         }
 
+        /// <summary>
+        /// Greys the images on trs (and under it when isChildren), or gives them back their white
+        /// tint.
+        /// </summary>
+        public static void SetUIGrey(Transform trs, bool isGrey, bool isChildren = false)
+        {
+            Image[] imgs = isChildren ? trs.GetComponentsInChildren<Image>(true) : trs.GetComponents<Image>();
+            for (int i = 0; i < imgs.Length; i++)
+            {
+                imgs[i].color = isGrey ? Color.gray : Color.white;
+            }
+        }
+
+        /// <summary>
+        /// Unix time in seconds.
+        /// </summary>
+        public static double GetCurrTimeStamp()
+        {
+            return (System.DateTime.UtcNow - new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc)).TotalSeconds;
+        }
+
+        public static Sprite GetSprite(string name)
+        {
+            return UGUIAtlas.GetSprite(UGUIAtlas.AtlasType.Game, name);
+        }
+
+        /// <summary>
+        /// Instantiates the Resources prefab at the world position pos with the local scale, and
+        /// destroys it after duration seconds.
+        /// </summary>
+        public static GameObject PlayEffect(string path, Vector3 pos, Vector3 scale, float duration, Transform parent = null)
+        {
+            GameObject go = Object.Instantiate(Resources.Load<GameObject>(path), parent);
+            go.transform.position = pos;
+            go.transform.localScale = scale;
+            go.AddComponent<Widget.Effect>().duration = duration;
+            return go;
+        }
+
+        /// <summary>
+        /// The MD5 of a file, in lower-case hex.
+        /// </summary>
+        public static string md5file(string file)
+        {
+            using (FileStream fs = new FileStream(file, FileMode.Open, FileAccess.Read))
+            using (MD5 md5 = MD5.Create())
+            {
+                byte[] retVal = md5.ComputeHash(fs);
+                StringBuilder sb = new StringBuilder();
+                for (int i = 0; i < retVal.Length; i++)
+                {
+                    sb.Append(retVal[i].ToString("x2"));
+                }
+                return sb.ToString();
+            }
+        }
     }
-}
