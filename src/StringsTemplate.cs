@@ -45,4 +45,74 @@ public partial class StringsTemplate
 
         return list;
     }
+
+    public static Dictionary<string, StringsTemplate> Dic()
+    {
+        // Only text_en is filled; the other language columns stay null.
+        if (!msIsInit)
+        {
+            msIsInit = true;
+            {
+                var temp = new StringsTemplate();
+                temp.key = "10000";
+                temp.text_en = "Please wait.";
+                msData.Add(temp.key, temp);
+            }
+            {
+                var temp = new StringsTemplate();
+                temp.key = "10013";
+                temp.text_en = "No network connection.";
+                msData.Add(temp.key, temp);
+            }
+            {
+                var temp = new StringsTemplate();
+                temp.key = "10014";
+                temp.text_en = "The video is not ready yet. Please try again later.";
+                msData.Add(temp.key, temp);
+            }
+            {
+                var temp = new StringsTemplate();
+                temp.key = "10016";
+                temp.text_en = "This level is locked.";
+                msData.Add(temp.key, temp);
+            }
+            {
+                var temp = new StringsTemplate();
+                temp.key = "10025";
+                temp.text_en = "Come and play this game with me!";
+                msData.Add(temp.key, temp);
+            }
+            {
+                var temp = new StringsTemplate();
+                temp.key = "10026";
+                temp.text_en = "The video failed. Please try again.";
+                msData.Add(temp.key, temp);
+            }
+            {
+                var temp = new StringsTemplate();
+                temp.key = "10028";
+                temp.text_en = "Day {0}";
+                msData.Add(temp.key, temp);
+            }
+            {
+                var temp = new StringsTemplate();
+                temp.key = "10029";
+                temp.text_en = "https://example.com/privacy";
+                msData.Add(temp.key, temp);
+            }
+            {
+                var temp = new StringsTemplate();
+                temp.key = "10037";
+                temp.text_en = "Level {0}";
+                msData.Add(temp.key, temp);
+            }
+            {
+                var temp = new StringsTemplate();
+                temp.key = "10040";
+                temp.text_en = "Loading failed. Please try again.";
+                msData.Add(temp.key, temp);
+            }
+        }
+        return msData;
+    }
 }
