@@ -21,12 +21,39 @@ public static class API
         get { return Application.persistentDataPath; }
     }
 
+    /// <summary>
+    /// What the first scene and its boot script did: the persistent object (Persistence, ads, the
+    /// banner loop and back key, Facebook), the trackers, the level downloads, the store and the
+    /// loading bar, which then opens the home screen. The consent page hands back here too, so it
+    /// runs once.
+    /// </summary>
     public static void StartGame()
     {
+        if (Persistence.Ins)
+        {
+            return;
+        }
+        new GameObject("Persistence", typeof(Persistence), typeof(AdsManager), typeof(PBase), typeof(FacebookEventHelper));
+        RenveVanHelper.Init();
+        DeltaDNAEventHelper.Init();
+        AdjustEventHelper.Init("YOUR_ADJUST_IOS_APP_TOKEN", "YOUR_ADJUST_GOOGLE_PLAY_APP_TOKEN");
+        ResManager.Init(null,
+            level => UserData.Single.SendDownloadMt(level, UserData.DownloadType.start),
+            level => UserData.Single.SendDownloadMt(level, UserData.DownloadType.failed),
+            level => UserData.Single.SendDownloadMt(level, UserData.DownloadType.success));
+        IapManager.Init();
+        CrossPromoView.Init();
+        LoadView.Create(() => LoadSceneAnysc(Scene.DRESSSCENE, LoadDress));
+        AbTest.Init();
     }
 
+    /// <summary>
+    /// The dress scene is loaded: the windows of the level close and the home screen opens.
+    /// </summary>
     public static void LoadDress()
     {
+        UIManager.CloseAllWindows();
+        UIManager.OpenWindow<HomeView>();
     }
 
     public static void LoadNormalLevel()

@@ -14,7 +14,7 @@ class AdjustEventHelper
 
     public static void Init(string iOSAppToken, string googlePlayAppToken)
     {
-        string appToken = string.Empty;
+        string appToken = Application.platform == RuntimePlatform.IPhonePlayer ? iOSAppToken : googlePlayAppToken;
         AdjustEnvironment environment = AdjustEnvironment.Production;
         AdjustLogLevel logLevel = AdjustLogLevel.Suppress;
 

@@ -19,6 +19,11 @@ public class Persistence : MonoBehaviour
         DontDestroyOnLoad(gameObject);
     }
 
+    private void OnApplicationPause(bool pause)
+    {
+        UserData.Single.OnApplicationPause(pause);
+    }
+
     public static void LoadScene(API.Scene scene, UnityAction action)
     {
         Ins.StartCoroutine(Ins.Load(scene,action));
