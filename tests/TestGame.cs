@@ -3,7 +3,9 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Collections.Generic;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using MiniFramework;
 using UnityStub;
 using Xunit;
@@ -12,17 +14,10 @@ using Xunit;
 
 static class TestGame
 {
-    public static readonly string Repo = FindRepo();
+    public static readonly string Repo = typeof(TestGame).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().First(a => a.Key == "RepoRoot").Value;
     /// <summary>The data folder (persistentDataPath) of the game now running.</summary>
     public static string Data;
     static GameServer server;
-
-    static string FindRepo()
-    {
-        var dir = AppContext.BaseDirectory;
-        while (!File.Exists(Path.Combine(dir, "src", "Game.csproj"))) dir = Path.GetDirectoryName(dir);
-        return dir;
-    }
 
     /// <summary>A first start, with a new data folder, up to the home screen.</summary>
     public static void Start(bool edit = false, Action setup = null)
@@ -71,18 +66,46 @@ static class TestGame
 
     public static bool Reported(string part) { lock (Engine.Reports) return Engine.Reports.Any(r => r.Contains(part)); }
 
-    /// <summary>What a process start gives: each static field of the game and the outside stand-ins at its first value.
-    /// The engine stand-in's own state is reset by Host.Start.</summary>
+    /// <summary>The first value of each static field of the game and of the outside stand-ins, taken once when their
+    /// type initializers have run and before any game code; the engine stand-in's own state is reset by Host.Start.</summary>
+    static List<KeyValuePair<FieldInfo, object>> firstValues;
+
+    /// <summary>What a process start gives: each of those statics at its first value again.</summary>
     static void ResetStatics()
     {
-        foreach (var asm in new[] { typeof(GameLoad).Assembly, typeof(WJUtils).Assembly })
-            foreach (var t in asm.GetTypes())
-            {
-                if (t.IsGenericTypeDefinition || t.Name.Contains('<') || t.Namespace == "UnityStub"
-                    || (t.Namespace ?? "").StartsWith("UnityEngine")) continue;
-                foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (!f.IsLiteral && !f.IsInitOnly) f.SetValue(null, f.FieldType.IsValueType ? Activator.CreateInstance(f.FieldType) : null);
-                t.TypeInitializer?.Invoke(null, null);
-            }
+        if (firstValues == null)
+        {
+            firstValues = new List<KeyValuePair<FieldInfo, object>>();
+            foreach (var asm in new[] { typeof(GameLoad).Assembly, typeof(WJUtils).Assembly })
+                foreach (var t in asm.GetTypes())
+                {
+                    if (t.IsGenericTypeDefinition || t.Name.Contains('<') || t.Namespace == "UnityStub"
+                        || (t.Namespace ?? "").StartsWith("UnityEngine")) continue;
+                    RuntimeHelpers.RunClassConstructor(t.TypeHandle);
+                    foreach (var f in t.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (!f.IsLiteral && !f.IsInitOnly) firstValues.Add(new KeyValuePair<FieldInfo, object>(f, Copy(f.GetValue(null), new Dictionary<object, object>(ReferenceEqualityComparer.Instance))));
+                }
+        }
+        foreach (var first in firstValues) first.Key.SetValue(null, Copy(first.Value, new Dictionary<object, object>(ReferenceEqualityComparer.Instance)));
+    }
+
+    static readonly MethodInfo MemberwiseClone = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
+
+    /// <summary>A deep copy, so that what a game run adds to a collection is not in the next run's first value.</summary>
+    static object Copy(object v, Dictionary<object, object> done)
+    {
+        if (v == null || v is string || v is Delegate || v is Type || v is UnityEngine.Object || v.GetType().IsPrimitive || v.GetType().IsEnum) return v;
+        if (done.TryGetValue(v, out var copied)) return copied;
+        var copy = MemberwiseClone.Invoke(v, null);
+        done[v] = copy;
+        if (copy is Array a)
+        {
+            for (int i = 0; i < a.Length; i++) a.SetValue(Copy(a.GetValue(i), done), i);
+            return copy;
+        }
+        for (var t = v.GetType(); t != null; t = t.BaseType)
+            foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                f.SetValue(copy, Copy(f.GetValue(copy), done));
+        return copy;
     }
 }

@@ -100,7 +100,7 @@ namespace DG.Tweening
 
     public static class DOTween
     {
-        static readonly List<Tween> tweens = new List<Tween>();
+        static List<Tween> tweens = new List<Tween>();
         static DOTweenComponent runner;
 
         public static TweenerCore<float, float, FloatOptions> To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)

@@ -6,7 +6,7 @@ using UnityStub;
 public static class WJSound2D
 {
     static int lastId;
-    static readonly Dictionary<int, string> looping = new Dictionary<int, string>();
+    static Dictionary<int, string> looping = new Dictionary<int, string>();
 
     /// <summary>Plays the clip name; returns its sound id.</summary>
     public static int Play(string name, bool loop, float volume)

@@ -67,7 +67,7 @@ public static class WJUtils
     /// <summary>Only a test sets this: purchases then succeed.</summary>
     internal static bool storePays;
     /// <summary>What the store account owns, so what a restore finds: filled by paid purchases or by a test.</summary>
-    internal static readonly List<string> storeOwned = new List<string>();
+    internal static List<string> storeOwned = new List<string>();
 
     static void StoreRequest(int action, string sku)
     {
@@ -115,9 +115,11 @@ public static class WJUtils
     public static event Action<int> onAdsClick;
 
     static bool bannerVisible, fullScreenVisible, adsRemoved;
-    static readonly HashSet<string> freeUnlocked = new HashSet<string>();
+    static HashSet<string> freeUnlocked = new HashSet<string>();
+    /// <summary>Whether an interstitial and a rewarded video are loaded: only a test clears it.</summary>
+    internal static bool adsReady = true;
 
-    public static bool IsInterstitialReady() { return true; }
+    public static bool IsInterstitialReady() { return adsReady; }
 
     public static void ShowInterstitial(ChartboostLocation location)
     {
@@ -134,7 +136,7 @@ public static class WJUtils
         onInterstitialStop?.Invoke();
     }
 
-    public static bool IsGetFreeRewardVideoReady(bool b, string key) { return true; }
+    public static bool IsGetFreeRewardVideoReady(bool b, string key) { return adsReady; }
 
     /// <summary>Plays the rewarded video for key to the end: key is then unlocked.</summary>
     public static void PlayGetFreeRewardVideo(string key, bool b)
