@@ -1,0 +1,52 @@
+using MiniFramework;
+using UnityEngine;
+using UnityStub;
+using Xunit;
+
+// [Own classes]: the rules the jobs rest on in the game's own framework and tables.
+public class OwnClassesTests
+{
+    [Fact]
+    public void UIManagerReusesAViewKeptOnCloseAndReloadsOneDestroyedOnClose()
+    {
+        TestGame.Start();
+        var guide = UIManager.OpenWindow<GuidView>();
+        TestGame.Run(0.1f);
+        UIManager.CloseWindow<GuidView>();
+        TestGame.Run(0.1f);
+        Assert.True(guide != null && !guide.gameObject.activeSelf);
+        Assert.Same(guide, UIManager.OpenWindow<GuidView>());
+        Assert.True(guide.gameObject.activeSelf);
+
+        var home = UIManager.GetWindow<HomeView>();
+        UIManager.CloseWindow<HomeView>();
+        TestGame.Run(0.1f);
+        Assert.True(home == null);
+        Assert.False(UIManager.IsActiveWindow<HomeView>());
+        Assert.NotSame(home, UIManager.OpenWindow<HomeView>());
+
+        UIManager.CloseAllWindows();
+        TestGame.Run(0.1f);
+        Assert.False(UIManager.IsActiveWindow<HomeView>());
+        Assert.False(guide.gameObject.activeSelf);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void GetStringGivesTheTextOfAKnownIdAndEmptyForAMissingOne()
+    {
+        TestGame.Start();
+        Assert.Equal("Level {0}", Common.GetString("10037"));
+        Assert.Equal(string.Empty, Common.GetString("99999"));
+    }
+
+    [Fact]
+    public void TemplatesFindByWholeKeyAndListByKeyPrefix()
+    {
+        Assert.Equal("hair_04", ItemTemplate.Tem("hair_04").key);
+        Assert.Null(ItemTemplate.Tem("hair"));
+        Assert.Single(RollerTemplate.Lis("hair"));
+        Assert.Empty(RollerTemplate.Lis("hai"));
+        Assert.Equal(RollerTemplate.Dic().Count, RollerTemplate.Lis().Count);
+    }
+}
