@@ -238,7 +238,7 @@ public class DressUpView : BaseView
                         data.gold -= config.productPrice;
                         //资源消费埋点
                         DeltaDNAEventHelper.TrackGameEconomyEvent(data.maxUnlockLevel, data.gold.ToString(), "Coin",
-                        config.productPrice, false, UserData.CoinChange.DressFurniture.ToString());
+                        config.productPrice, false, UserData.CoinChange.DressSkin.ToString());
 
                         MsgHandle.Instance.Dispatcher(Define.Msg.REFRESH_GOLD);
                         data.UnLock   (config);
@@ -306,7 +306,7 @@ public class DressUpView : BaseView
 
                         //消费埋点
                         DeltaDNAEventHelper.TrackGameEconomyEvent(data.maxUnlockLevel, data.gold.ToString(), "Coin",
-                        config.productPrice, false, UserData.CoinChange.DressSkin.ToString());
+                        config.productPrice, false, UserData.CoinChange.DressFurniture.ToString());
 
                         MsgHandle.Instance.Dispatcher(Define.Msg.REFRESH_GOLD);
                         data.UnLock(config);

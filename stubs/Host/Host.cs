@@ -40,9 +40,16 @@ namespace UnityStub
             return Resolve(root.transform, segments, 0)?.gameObject;
         }
 
+        /// <summary>A segment "Name[i]" takes the i-th child of that name (from 0), for cells cloned under one name.</summary>
         static Transform Resolve(Transform t, string[] segments, int i)
         {
             if (i == segments.Length) return t;
+            var nth = System.Text.RegularExpressions.Regex.Match(segments[i], @"^(.*)\[(\d+)\]$");
+            if (nth.Success)
+            {
+                var child = t.children.Where(c => Matches(c.gameObject.name, nth.Groups[1].Value)).ElementAtOrDefault(int.Parse(nth.Groups[2].Value));
+                return child == null ? null : Resolve(child, segments, i + 1);
+            }
             foreach (var child in t.children.Where(c => Matches(c.gameObject.name, segments[i])).OrderBy(c => c.gameObject.activeSelf ? 0 : 1))
             {
                 var found = Resolve(child, segments, i + 1);
@@ -78,7 +85,8 @@ namespace UnityStub
             var go = t.gameObject;
             if (!go.activeSelf) return;
             var name = go.name.EndsWith("(Clone)") ? go.name.Substring(0, go.name.Length - 7) : go.name;
-            var path = parentPath + name;
+            var twins = t.parent.children.Where(c => c.gameObject.name == go.name).ToList();
+            var path = parentPath + name + (twins.Count > 1 ? "[" + twins.IndexOf(t) + "]" : "");
             var line = path;
             foreach (var text in go.GetComponents<Text>())
                 if (text.enabled) line += "  text \"" + text.text.Replace("\n", "\\n") + "\"";
