@@ -33,6 +33,8 @@ public static class API
         {
             return;
         }
+        // The consent module's notice on the home screen, for a player in the EU.
+        UserData.isSHowGdprTip = Gdpr.IsEu();
         new GameObject("Persistence", typeof(Persistence), typeof(AdsManager), typeof(PBase), typeof(FacebookEventHelper));
         RenveVanHelper.Init();
         DeltaDNAEventHelper.Init();
@@ -48,20 +50,70 @@ public static class API
     }
 
     /// <summary>
-    /// The dress scene is loaded: the windows of the level close and the home screen opens.
+    /// The dress scene is loaded: the windows of the level close and the home screen opens, with
+    /// the sign-in reward while today's is not taken and the consent notice while it is due.
     /// </summary>
     public static void LoadDress()
     {
+        // The dress scene's camera and model, which the scene file held.
+        new GameObject("DressCamera", typeof(Camera), typeof(CameraController));
+        new GameObject("DressSceneController", typeof(DressSceneController));
         UIManager.CloseAllWindows();
         UIManager.OpenWindow<HomeView>();
+        var signinAward = UserData.Single.signinAward;
+        if (signinAward >= 0)
+        {
+            UIManager.OpenWindow<SigninView>(-1, signinAward);
+        }
+        if (UserData.isSHowGdprTip)
+        {
+            UIManager.OpenWindow<GDPRView>();
+        }
     }
 
+    /// <summary>
+    /// The game scene is loaded: what it held is made (the map with its scene root, the action map,
+    /// the game camera under MapCamera, which moves it by the roles' follow steps), the windows of
+    /// the home screen close and the current level starts. In edit mode the level editor gave the
+    /// action map its level and opened the level's window, and the map loads the stage by its id.
+    /// </summary>
     public static void LoadNormalLevel()
     {
+        MakeGameScene();
+        if (ActionMap.isEdit)
+        {
+            ActionMap.Load(LitJson.JsonMapper.ToObject(Resources.Load<TextAsset>("Map/levels").text)["levels"][UserData.Single.currLevel - 1001].ToJson());
+            UIManager.OpenWindow<MainView>();
+        }
+        Map.Ins.LoadRoom(ActionMap.isEdit ? UserData.Single.currLevel : -1, true);
+        MsgHandle.Instance.Dispatcher(Define.Msg.GAME_START_MT_TAG, UserData.GameStartType.HOME_START);
+        UserData.Single.SendGameStartMt(0);
     }
 
+    /// <summary>
+    /// As LoadNormalLevel, for the current level of the side story being played; without
+    /// isPlayLogic the level is laid out but its script waits.
+    /// </summary>
     public static void LoadBranchLevel(bool isPlayLogic)
     {
+        MakeGameScene();
+        Map.Ins.LoadRoom(UserData.Single.GetBranchCurrLevel(UserData.currBranchTemplete), isPlayLogic);
+        MsgHandle.Instance.Dispatcher(Define.Msg.GAME_START_MT_TAG, UserData.GameStartType.HOME_START);
+        UserData.Single.SendGameStartMt(0);
+    }
+
+    /// <summary>
+    /// What the game scene held: the map with its scene root, the action map and the game camera
+    /// under MapCamera. The windows of the scene left close.
+    /// </summary>
+    static void MakeGameScene()
+    {
+        var map = new GameObject("Map");
+        new GameObject("SceneRoot") { tag = "SceneRoot" }.transform.SetParent(map.transform);
+        map.AddComponent<Map>();
+        new GameObject("ActionMap", typeof(ActionMap));
+        new GameObject("Camera", typeof(Camera), typeof(CameraController)).transform.SetParent(new GameObject("MapCamera", typeof(MapCamera)).transform);
+        UIManager.CloseAllWindows();
     }
 
     /// <summary>

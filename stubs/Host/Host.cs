@@ -85,7 +85,7 @@ namespace UnityStub
             var go = t.gameObject;
             if (!go.activeSelf) return;
             var name = go.name.EndsWith("(Clone)") ? go.name.Substring(0, go.name.Length - 7) : go.name;
-            var twins = t.parent.children.Where(c => c.gameObject.name == go.name).ToList();
+            var twins = t.parent.children.Where(c => Matches(c.gameObject.name, name)).ToList();
             var path = parentPath + name + (twins.Count > 1 ? "[" + twins.IndexOf(t) + "]" : "");
             var line = path;
             foreach (var text in go.GetComponents<Text>())
