@@ -14,13 +14,13 @@ using UnityStub;
 static class Program
 {
     const string Commands = "commands: click PATH | show | wait SECONDS | pause | resume | back | net off | net on | quit";
-    const string Usage = "usage: Player [--data DIR] [--edit] [--set name=value]... [--no-server] [--upgrade 0|1]\n" + Commands;
+    const string Usage = "usage: Player [--data DIR] [--edit] [--set name=value]... [--no-server] [--upgrade 0|1] [--offline]\n" + Commands;
 
     static int Main(string[] args)
     {
         var repo = typeof(Program).Assembly.GetCustomAttributes<AssemblyMetadataAttribute>().First(a => a.Key == "RepoRoot").Value;
         string data = Path.Combine(repo, "PlayerData");
-        bool edit = false, server = true;
+        bool edit = false, server = true, offline = false;
         int? upgrade = null;
         for (int i = 0; i < args.Length; i++)
         {
@@ -32,12 +32,15 @@ static class Program
                 case "--set" when value != null && value.IndexOf('=') > 0:
                     Engine.Settings[value.Substring(0, value.IndexOf('='))] = value.Substring(value.IndexOf('=') + 1); i++; break;
                 case "--no-server": server = false; break;
+                case "--offline": offline = true; break;
                 case "--upgrade" when value == "0" || value == "1": upgrade = int.Parse(value); i++; break;
                 default: Console.Error.WriteLine("bad argument: " + args[i] + "\n" + Usage); return 2;
             }
         }
 
         Host.Start<GameLoad>(repo, data, g => g.isEdit = edit);
+        // The device starts without network (until `net on`).
+        if (offline) Engine.Reachability = UnityEngine.NetworkReachability.NotReachable;
         GameServer gameServer = null;
         if (server)
         {
