@@ -105,8 +105,8 @@ public class StoriesView : BaseView
     }
 
     /// <summary>
-    /// Undoes what Init hid (home animation, gold bar) and drops the purchase listener, so the
-    /// listener added in Awake is only removed here.
+    /// Undoes what Init hid (home animation, gold bar). The purchase listener added in Awake stays,
+    /// as the view is kept for the next open.
     /// </summary>
     public void OnClose(GameObject g)
     {
@@ -115,8 +115,6 @@ public class StoriesView : BaseView
 		UIManager.GetWindow<HomeView>().OnPlayAni(true);
 		MsgHandle.Instance.Dispatcher<bool>(Define.Msg.SHOW_OR_SHIDE_GOLD, true);
 
-		//需要监听并销毁的
-		MsgHandle.Instance.Remove(Define.Msg.On_PAI_SUCCESS, OnPAISuccess);
 		// Clears the branch flag that OpenLevel sets, so a close returns the game to main-map
 		// mode.
 		UserData.isBranchMap = false;

@@ -715,7 +715,7 @@ public class UserData
         }
         var levelCnt = PlayerPrefs.GetInt("MT_LevelCnt" + level, 0);
         var pass = PlayerPrefs.GetInt("MT_LevelPass" + level, 0);
-        if (isPass && pass == 0)
+        if (isPass && !isBranchMap && pass == 0)
         {
             pass = levelCnt;
             PlayerPrefs.SetInt("MT_LevelPass" + level, pass);
@@ -725,7 +725,7 @@ public class UserData
                 EventTrackingHelper.TrackEvent("level_achieved_" + showLevel);
             }
         }
-        if (isPass && level + 1 > maxUnlockLevel) maxUnlockLevel = level + 1;
+        if (isPass && !isBranchMap && level + 1 > maxUnlockLevel) maxUnlockLevel = level + 1;
         SendMtTaver("levelEnd", LevelType.CURR_LEVEL, Utils.GetCurrTimeStamp() - _startGameSeconds, (int)endType, isSpeed ? 1 : 0, speedTime);
         if (isPass)
             DeltaDNAEventHelper.TrackLevelCompleteEvent(level, (int)(Utils.GetCurrTimeStamp() - _startGameSeconds), chooseId, -1);
