@@ -123,6 +123,7 @@ public class IapManager : MonoBehaviour
         {
             int result = int.Parse(param_list[1]);
             curSkuId = param_list[2];
+            OnPurchaseResult((IapResult)result);
         }
     }
 
@@ -238,11 +239,13 @@ public class IapManager : MonoBehaviour
     public static void InAppPurchase(string sku)
     {
         restoreAction = false;
+        WJUtils.CallAction_Void((int)IapCallbackAction.PurchaseFinished, sku);
     }
 
     public static void InAppRestore()
     {
         restoreAction = true;
+        WJUtils.CallAction_Void((int)IapCallbackAction.RestoreFinished, string.Empty);
     }
 
     public static void OnAppsFlyerReceiptValidataionResult(bool result, string param)

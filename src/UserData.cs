@@ -877,7 +877,6 @@ public class UserData
                     SendIapMT(IapAction.SUCCESS, type,string.Empty, from);
                     var  price = Convert.ToInt32(Convert.ToSingle(skuInfo.numericPrice) * 100).ToString() + "." + arg2;
                     SendPayMT(from, productKey, price);
-                    EventTrackingHelper.TrackPuchaseEvent(arg1, arg2, arg3, arg4);
                 }
                 else
                 {
