@@ -10,16 +10,12 @@ namespace UnityEngine
 {
     public enum TextureFormat { Alpha8 = 1, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
     public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, Default = 7 }
-    public enum FilterMode { Point, Bilinear, Trilinear }
-    public enum TextureWrapMode { Repeat, Clamp }
 
     public class Texture : Object
     {
         internal int w, h;
         public virtual int width { get { return w; } set { w = value; } }
         public virtual int height { get { return h; } set { h = value; } }
-        public FilterMode filterMode { get; set; }
-        public TextureWrapMode wrapMode { get; set; }
     }
 
     public class Texture2D : Texture
@@ -37,26 +33,15 @@ namespace UnityEngine
                 h = (data[20] << 24) | (data[21] << 16) | (data[22] << 8) | data[23];
             }
         }
-        public TextureFormat format { get { return TextureFormat.RGBA32; } }
-        public bool isReadable { get { return true; } }
         public void Apply() { }
         public void Apply(bool updateMipmaps) { }
         public void ReadPixels(Rect source, int destX, int destY) { png = null; }
-        public void SetPixel(int x, int y, Color color) { png = null; }
-        public Color GetPixel(int x, int y) { return Color.clear; }
-        public bool LoadImage(byte[] data)
-        {
-            var t = new Texture2D(data);
-            png = data; w = t.w; h = t.h;
-            return true;
-        }
     }
 
     public static class ImageConversion
     {
         /// <summary>The PNG the texture was read from, or a blank PNG of its size.</summary>
         public static byte[] EncodeToPNG(this Texture2D tex) { return tex.png ?? BlankPng(Math.Max(1, tex.width), Math.Max(1, tex.height)); }
-        public static bool LoadImage(this Texture2D tex, byte[] data) { return tex.LoadImage(data); }
 
         static byte[] BlankPng(int width, int height)
         {
@@ -100,7 +85,6 @@ namespace UnityEngine
         public RenderTexture(int width, int height, int depth) { w = width; h = height; }
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { }
         public static RenderTexture GetTemporary(int width, int height, int depth = 0, RenderTextureFormat format = RenderTextureFormat.Default) { return new RenderTexture(width, height, depth); }
-        public static void ReleaseTemporary(RenderTexture temp) { }
         public bool Create() { return true; }
         public void Release() { }
     }
@@ -109,14 +93,12 @@ namespace UnityEngine
     {
         public Texture2D texture { get; private set; }
         public Rect rect { get; private set; }
-        public Rect textureRect { get { return rect; } }
         public Vector2 pivot { get; private set; }
         public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(rect.width / 100f, rect.height / 100f, 0)); } }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
             return new Sprite { texture = texture, rect = rect, pivot = pivot, name = texture != null ? texture.name : "" };
         }
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit) { return Create(texture, rect, pivot); }
     }
 
     public class Shader : Object
@@ -137,15 +119,10 @@ namespace UnityEngine
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
         public Color color { get { return props.TryGetValue("_Color", out var c) ? (Color)c : Color.white; } set { props["_Color"] = value; } }
         public void CopyPropertiesFromMaterial(Material mat) { props = new Dictionary<string, object>(mat.props); }
-        public bool HasProperty(string name) { return props.ContainsKey(name); }
         public void SetFloat(string name, float value) { props[name] = value; }
         public float GetFloat(string name) { return props.TryGetValue(name, out var v) ? (float)v : 0f; }
-        public void SetInt(string name, int value) { props[name] = (float)value; }
-        public void SetColor(string name, Color value) { props[name] = value; }
         public void SetTexture(string name, Texture value) { props[name] = value; }
         public Texture GetTexture(string name) { return props.TryGetValue(name, out var v) ? v as Texture : null; }
-        public void EnableKeyword(string keyword) { }
-        public void DisableKeyword(string keyword) { }
     }
 
     public class Font : Object { }
@@ -159,7 +136,6 @@ namespace UnityEngine.U2D
         readonly string folder;
         readonly Dictionary<string, Sprite> sprites = new Dictionary<string, Sprite>();
         internal SpriteAtlas(string folder) { this.folder = folder; }
-        public int spriteCount { get { return Directory.GetFiles(folder, "*.png").Length; } }
         public Sprite GetSprite(string name)
         {
             if (sprites.TryGetValue(name, out var s)) return s;

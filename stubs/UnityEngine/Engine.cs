@@ -313,10 +313,6 @@ namespace UnityStub
         {
             invokes.RemoveAll(i => i.owner == (object)mb && (method == null || i.method == method));
         }
-        internal static bool IsInvoking(MonoBehaviour mb, string method)
-        {
-            return invokes.Any(i => i.owner == (object)mb && i.method == method);
-        }
 
         static void RunInvokes()
         {

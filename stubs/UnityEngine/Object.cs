@@ -58,7 +58,6 @@ namespace UnityEngine
             if (IsNull(obj)) return;
             Engine.ScheduleDestroy(obj, t);
         }
-        public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) Engine.DestroyNow(obj); }
         [Obsolete("use Object.Destroy")]
         public static void DestroyObject(Object obj, float t = 0f) { Destroy(obj, t); }
 
@@ -68,14 +67,6 @@ namespace UnityEngine
             if (go != null) go.transform.root.gameObject.keepOnLoad = true;
         }
 
-        public static T FindObjectOfType<T>() where T : Object
-        {
-            foreach (var go in Engine.AllSceneObjects())
-                if (go.activeInHierarchy)
-                    foreach (var c in go.components)
-                        if (c is T t) return t;
-            return null;
-        }
     }
 
     /// <summary>The deep copy behind Instantiate: the object and its children, each component with its serialized fields.</summary>

@@ -77,13 +77,6 @@ namespace UnityEngine
             return new TextAsset(File.ReadAllBytes(file)) { name = Path.GetFileNameWithoutExtension(file) };
         }
 
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            var prefix = path.ToLowerInvariant().TrimEnd('/') + "/";
-            return Index.Keys.Where(k => k.StartsWith(prefix) && !k.Substring(prefix.Length).Contains("/"))
-                        .Select(k => Load<T>(k)).Where(a => a != null).ToArray();
-        }
-
         public static void UnloadAsset(Object asset)
         {
             foreach (var k in cache.Where(p => p.Value == (object)asset).Select(p => p.Key).ToArray()) cache.Remove(k);
@@ -121,8 +114,6 @@ namespace UnityEngine
             catch (JsonException) { Debug.LogError("Failed to decompress data for the AssetBundle 'Memory'."); return null; }
         }
 
-        public string[] GetAllAssetNames() { return entries.Keys.ToArray(); }
-        public bool Contains(string name) { return entries.ContainsKey(name); }
         public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
         public T LoadAsset<T>(string name) where T : Object { return LoadAsset(name, typeof(T)) as T; }
         public Object LoadAsset(string name, Type type)

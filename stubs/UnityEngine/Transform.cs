@@ -69,7 +69,6 @@ namespace UnityEngine
         public Transform root { get { var t = this; while (t._parent != null) t = t._parent; return t; } }
         public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
-        public int GetSiblingIndex() { return _parent == null ? 0 : _parent.children.IndexOf(this); }
         public void SetSiblingIndex(int index)
         {
             if (_parent == null) return;
@@ -78,9 +77,6 @@ namespace UnityEngine
             list.Insert(System.Math.Max(0, System.Math.Min(index, list.Count)), this);
         }
         public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public bool IsChildOf(Transform p) { for (var t = this; t != null; t = t._parent) if (t == p) return true; return false; }
-        public void DetachChildren() { foreach (var c in children.ToArray()) c.SetParent(null); }
 
         /// <summary>Finds a child by name or by a slash path below this transform.</summary>
         public Transform Find(string path)
@@ -97,7 +93,6 @@ namespace UnityEngine
             }
             return t;
         }
-        public Transform FindChild(string path) { return Find(path); }
 
         public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
@@ -114,8 +109,6 @@ namespace UnityEngine
         }
         public Vector3 TransformPoint(Vector3 p) { var q = ToParent(p); return _parent == null ? q : _parent.TransformPoint(q); }
         public Vector3 InverseTransformPoint(Vector3 p) { return FromParent(_parent == null ? p : _parent.InverseTransformPoint(p)); }
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
 
         public Vector3 position
         {
@@ -133,12 +126,6 @@ namespace UnityEngine
         public Vector3 right { get { return rotation * Vector3.right; } }
         public Vector3 up { get { return rotation * Vector3.up; } }
 
-        public void Translate(Vector3 v) { position += rotation * v; }
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
-        public void Rotate(Vector3 euler) { _localRotation = _localRotation * Quaternion.Euler(euler); }
-        public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
-        public void LookAt(Vector3 target) { rotation = Quaternion.LookRotation(target - position); }
-        public void LookAt(Transform target) { LookAt(target.position); }
 
         internal T GetComponentInChildren<T>(bool includeInactive)
         {
@@ -171,28 +158,14 @@ namespace UnityEngine
     {
         public Vector2 sizeDelta = new Vector2(100, 100);
         public Vector2 pivot = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
-        public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
 
-        internal void CopyRect(RectTransform f) { sizeDelta = f.sizeDelta; pivot = f.pivot; anchorMin = f.anchorMin; anchorMax = f.anchorMax; }
+        internal void CopyRect(RectTransform f) { sizeDelta = f.sizeDelta; pivot = f.pivot; }
 
         public Vector2 anchoredPosition
         {
             get { return new Vector2(_localPosition.x, _localPosition.y); }
             set { _localPosition = new Vector3(value.x, value.y, _localPosition.z); }
         }
-        public Vector3 anchoredPosition3D
-        {
-            get { return _localPosition; }
-            set { _localPosition = value; }
-        }
         public Rect rect { get { return new Rect(-pivot.x * sizeDelta.x, -pivot.y * sizeDelta.y, sizeDelta.x, sizeDelta.y); } }
-        public Vector2 offsetMin { get; set; }
-        public Vector2 offsetMax { get; set; }
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            if (axis == Axis.Horizontal) sizeDelta = new Vector2(size, sizeDelta.y); else sizeDelta = new Vector2(sizeDelta.x, size);
-        }
-        public enum Axis { Horizontal, Vertical }
     }
 }
