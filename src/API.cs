@@ -36,6 +36,7 @@ public static class API
         // The consent module's notice on the home screen, for a player in the EU.
         UserData.isSHowGdprTip = Gdpr.IsEu();
         new GameObject("Persistence", typeof(Persistence), typeof(AdsManager), typeof(PBase), typeof(FacebookEventHelper));
+        if (Voice.GetMusic()) Voice.SetMusic(true, false);
         RenveVanHelper.Init();
         DeltaDNAEventHelper.Init();
         AdjustEventHelper.Init("YOUR_ADJUST_IOS_APP_TOKEN", "YOUR_ADJUST_GOOGLE_PLAY_APP_TOKEN");

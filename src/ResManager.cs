@@ -152,10 +152,9 @@ public class ResManager : MonoBehaviour
             Debug.Log("------配置还未读取成功!放入等待队列");
             if (FailedCall != null)
             {
-                FailedCall(Application.internetReachability == NetworkReachability.NotReachable ? FailedType.NetNotReachable : FailedType.LoadFailed);
+                FailedCall(FailedType.LoadFailed);
             }
-            // The caller has been told it failed: the queued load runs without its callbacks.
-            Inst.WaitLoadList.Add(new ResItem { name = itemLoad.name, CheakLoadNext = CheakLoadNext });
+            Inst.WaitLoadList.Add(itemLoad);
             return;
         }
         if (MT_LoadStart != null)

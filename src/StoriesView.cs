@@ -91,7 +91,6 @@ public class StoriesView : BaseView
 
         MsgHandle.Instance.Dispatcher<bool>(Define.Msg.GUIDE_SHOW, false);
 
-        //需要监听并销毁的
         MsgHandle.Instance.Add(Define.Msg.On_PAI_SUCCESS, OnPAISuccess);
 
         #region UI绘制

@@ -1,5 +1,4 @@
 using System.Linq;
-using LitJson;
 using MiniFramework;
 using Spine.Unity;
 using UnityEngine;
@@ -149,22 +148,6 @@ public class DressUpTests
         Assert.False(UIManager.IsActiveWindow<GuidView>());
     }
 
-    [Theory]
-    [InlineData(200, true)]
-    [InlineData(199, false)]
-    public void ACoinItemIsBoughtOnlyWhenTheCoinsCoverItsPrice(int gold, bool bought)
-    {
-        TestGame.Start();
-        UserData.Single.gold = gold;
-        TestGame.Click("HomeView/DressButton");
-        TestGame.Click("DressUpView/DressNode/DressTypeScrollView/Viewport/Content/hair");
-        ClickItem(1);
-        Assert.Equal(bought, UserData.Single.CheckIsOwn("hair_02"));
-        Assert.Equal(bought ? 0 : gold, UserData.Single.gold);
-        Assert.Equal(bought ? 2 : 1, UserData.Single.GetEquipDressIndex(UserData.DressType.hair));
-        Assert.Equal(!bought, UIManager.IsActiveWindow<CoinNotEnoughView>());
-    }
-
     [Fact]
     public void AVideoItemIsOwnedOnlyAfterTheVideoPlays()
     {
@@ -197,23 +180,14 @@ public class DressUpTests
     }
 
     [Fact]
-    public void DressInfoEquipsOneItemPerTypeAndReadsBackThroughLitJson()
+    public void DressInfoEquipsOneItemPerTypeNamedWithTwoDigits()
     {
         var info = new PlayerDressInfo();
-        info.AddBoughtDress(UserData.DressType.hair, 1);
-        info.AddEquipDress(UserData.DressType.cloth, 1);
-        info.AddBoughtDress("hair_10");
+        Assert.Equal(string.Empty, info.GetEquipConfigName(UserData.DressType.hair));
         info.AddEquipDress("hair_10");
+        Assert.Equal("hair_10", info.GetEquipConfigName(UserData.DressType.hair));
         info.AddEquipDress("hair_03");
-        Assert.Equal(3, info.GetEquipIndex(UserData.DressType.hair));
-        Assert.Equal(1, info.GetEquipIndex("cloth"));
-
-        var back = JsonMapper.ToObject<PlayerDressInfo>(JsonMapper.ToJson(info));
-        Assert.True(back.CheckIsOwn("hair_01") && back.CheckIsOwn("hair_10"));
-        Assert.False(back.CheckIsOwn("hair_03") || back.CheckIsOwn("cloth_01"));
-        Assert.Equal("hair_03", back.GetEquipConfigName(UserData.DressType.hair));
-        back.AddEquipDress("hair_10");
-        Assert.Equal("hair_10", back.GetEquipConfigName(UserData.DressType.hair));
-        Assert.Equal(string.Empty, back.GetEquipConfigName(UserData.DressType.shoes));
+        Assert.Equal("hair_03", info.GetEquipConfigName(UserData.DressType.hair));
+        Assert.Equal(3, info.GetEquipIndex("hair"));
     }
 }

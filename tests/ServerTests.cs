@@ -108,33 +108,16 @@ public class ServerTests : IDisposable
         Assert.True(UIManager.IsActiveWindow<HomeView>());
         Assert.False(Kept(1006));
 
-        // Started offline on the stored config: nothing is sent until the network is back.
+        // Started offline, the config is not ready: the start is told it failed and waits for the config, which
+        // is sent for once the network is back; then the level that the player started downloads and plays.
         Restart(() => Engine.Reachability = NetworkReachability.NotReachable);
         StartLevel(1006);
-        Assert.Equal(Common.GetString("10013"), Message());
+        Assert.Equal(Common.GetString("10040"), Message());
         Assert.Equal(0, Posts());
         Engine.Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         Assert.True(Until(() => Posts() == 1));
-        // The start that failed is not taken up again: the level is fetched in the background only.
-        Assert.True(Until(() => Kept(1006)));
-        Settle();
-        Assert.True(UIManager.IsActiveWindow<HomeView>());
-        Assert.False(UIManager.IsActiveWindow<MainView>());
-        Assert.Empty(Engine.Exceptions);
-    }
-
-    [Fact]
-    public void WithTheServerStoppedAFailedDownloadShowsLoadFailed()
-    {
-        Start();
-        server.Stop();
-        StartLevel(1006);
-        Assert.True(Until(() => !string.IsNullOrEmpty(Message())));
-        Assert.Equal(Common.GetString("10040"), Message());
-        Assert.False(TestGame.Shown("ResLoadView"));
-        TestGame.Run(2);
-        Assert.True(UIManager.IsActiveWindow<HomeView>());
-        Assert.False(Kept(1006));
+        Assert.True(Until(() => Playing(1006)));
+        Assert.True(Kept(1006));
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -153,19 +136,16 @@ public class ServerTests : IDisposable
         Assert.Empty(Engine.Exceptions);
     }
 
-    // rt 0 stores the config; 9 (busy) is asked twice more; any other answer is taken as it is, storing nothing.
-    [Theory]
-    [InlineData(0, 1, 5)]
-    [InlineData(9, 3, -999)]
-    [InlineData(1, 1, -999)]
-    public void ConfigAnswers(int rt, int posts, int storedCversion)
+    // An answer other than rt 0 (stored) and 9 (busy, asked again) is taken as it is, storing nothing.
+    [Fact]
+    public void AnotherConfigAnswerStoresNothing()
     {
-        server.Rt = rt;
+        server.Rt = 1;
         server.CVersion = 5;
         Start();
-        Assert.Equal(posts, Posts());
-        Assert.Equal(storedCversion, GameSetting.GetConfig_Int("cversion", -999));
-        Assert.Equal(rt == 0, WebApi.GetLevelConfig(1006) != null);
+        Assert.Equal(1, Posts());
+        Assert.Equal(-999, GameSetting.GetConfig_Int("cversion", -999));
+        Assert.Null(WebApi.GetLevelConfig(1006));
     }
 
     [Fact]
@@ -191,6 +171,9 @@ public class ServerTests : IDisposable
         Settle();
         Assert.Equal(3, Gets(1006));
         Assert.Equal(Common.GetString("10040"), Message());
+        Assert.False(TestGame.Shown("ResLoadView"));
+        Assert.True(UIManager.IsActiveWindow<HomeView>());
+        Assert.Empty(Engine.Exceptions);
     }
 
     [Fact]

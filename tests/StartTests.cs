@@ -18,7 +18,7 @@ public class StartTests
         Assert.Equal("Level 1", Tex("HomeView/LevelTex").text);
         Assert.Equal("0", Tex("GoldView/con/Text").text);
         Assert.False(TestGame.Shown("LoadView"));
-        Assert.True(TestGame.Until(() => TestGame.Reported("[server] POST /getconf")));
+        Assert.True(TestGame.Until(() => TestGame.Reported("[server] POST /getconf"), 120));
         Assert.Empty(Engine.Exceptions);
     }
 

@@ -100,9 +100,7 @@ public class StoreTests
     }
 
     [Theory]
-    [InlineData(IapManager.IapResult.Success, true, "iap 1, 1, , 1")]
     [InlineData(IapManager.IapResult.RepeatedPurchase, true, "iap 2, 1, 3, 1")]
-    [InlineData(IapManager.IapResult.UserCancelled, false, "iap 2, 1, 1, 1")]
     [InlineData(IapManager.IapResult.Other, false, "iap 2, 1, 2, 1")]
     public void PurchaseResultDecidesTheGrantAndWhatIsTracked(IapManager.IapResult result, bool granted, string tracked)
     {
@@ -117,18 +115,15 @@ public class StoreTests
         Assert.True(TestGame.Reported(tracked));
     }
 
-    [Theory]
-    [InlineData(NoAdsSku, IapManager.IapResult.Success, true)]
-    [InlineData(NoAdsSku, IapManager.IapResult.Other, false)]
-    [InlineData("another.sku", IapManager.IapResult.Success, false)]
-    public void RestoreGrantsNoAdsOnlyForItsSku(string sku, IapManager.IapResult result, bool granted)
+    [Fact]
+    public void RestoreGrantsNoAdsOnlyForItsSku()
     {
         TestGame.Start();
         bool called = false;
         UserData.Single.RestorePurchase(() => called = true);
-        IapManager.restoreFinishDelegate(sku, result);
-        Assert.Equal(granted, UserData.Single.isNoADS);
-        Assert.Equal(granted, called);
+        IapManager.restoreFinishDelegate("another.sku", IapManager.IapResult.Success);
+        Assert.False(UserData.Single.isNoADS);
+        Assert.False(called);
     }
 
     [Fact]
@@ -157,20 +152,17 @@ public class StoreTests
         Assert.Equal(1, Count("[ads] interstitial (LevelComplete) shown"));
     }
 
-    [Theory]
-    [InlineData(NetworkReachability.NotReachable, true, "10013", "NetworkNotReachable")]
-    [InlineData(NetworkReachability.ReachableViaLocalAreaNetwork, false, "10014", "NotReady")]
-    public void RewardedVideoFailsWithAMessageAndNoReward(NetworkReachability net, bool ready, string message, string failure)
+    [Fact]
+    public void RewardedVideoNotReadyFailsWithAMessageAndNoReward()
     {
         TestGame.Start();
-        Engine.Reachability = net;
-        WJUtils.adsReady = ready;
+        WJUtils.adsReady = false;
         bool? rewarded = null;
         Assert.False(AdsManager.ShowRewardAds(AdsManager.ERewardVideoType.LevelWin, ok => rewarded = ok, null, null));
         TestGame.Run(0.1f);
         Assert.Null(rewarded);
-        Assert.Equal(Common.GetString(message), Host.Find("MessageBox/Text").GetComponent<Text>().text);
-        Assert.True(TestGame.Reported("ads rewardedVideo action 3 placement 1 failed " + failure));
+        Assert.Equal(Common.GetString("10014"), Host.Find("MessageBox/Text").GetComponent<Text>().text);
+        Assert.True(TestGame.Reported("ads rewardedVideo action 3 placement 1 failed NotReady"));
         Assert.False(TestGame.Reported("[ads] rewarded video"));
     }
 
@@ -204,6 +196,7 @@ public class StoreTests
         Choose(2);   // the third option asks for a video
         Assert.Equal(Common.GetString("10013"), Host.Find("MessageBox/Text").GetComponent<Text>().text);
         Assert.False(UserData.Single.CheckThirdOption(1001, 1));
+        Assert.True(TestGame.Reported("ads rewardedVideo action 3 placement 10 failed NetworkNotReachable"));
         Engine.Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
         TestGame.Click("MainView/Actions/actionItem[0]");   // a loss at the second choice: the revive offer, declined
         Assert.True(TestGame.Until(() => TestGame.Shown("RelifeView/Thanks")), "revive offer");

@@ -20,7 +20,7 @@ public class StoriesTests
     static void StartWithConfig()
     {
         TestGame.Start();
-        Assert.True(TestGame.Until(() => WebApi.GetLevelConfig(2006) != null), "config");
+        Assert.True(TestGame.Until(() => WebApi.GetLevelConfig(2006) != null, 120), "config");
     }
 
     /// <summary>Opens the chapter at index from the home screen.</summary>

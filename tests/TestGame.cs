@@ -34,6 +34,8 @@ static class TestGame
         Engine.Settings.Clear();
         if (server == null)
         {
+            // The test holds a pool thread while it runs frames: the web requests and the servers get their own at once.
+            System.Threading.ThreadPool.SetMinThreads(16, 16);
             server = new GameServer(Path.Combine(Repo, "stubs", "Server", "bundles"));
             server.Start();
         }

@@ -12,15 +12,8 @@ namespace GooglePlayGames
 
 namespace GooglePlayGames.BasicApi
 {
-    /// <summary>A call's status: above zero is a success.</summary>
+    /// <summary>A call's status: above zero is a success (src names no value).</summary>
     public enum ResponseStatus
     {
-        Success = 1,
-        SuccessWithStale = 2,
-        LicenseCheckFailed = -1,
-        InternalError = -2,
-        NotAuthorized = -3,
-        VersionUpdateRequired = -4,
-        Timeout = -5,
     }
 }

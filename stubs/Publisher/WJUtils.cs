@@ -53,7 +53,7 @@ public static class WJUtils
     public static void CallAction_Void(int action, string param)
     {
         Engine.Report("WJUtils", "CallAction_Void " + action + " \"" + param + "\"");
-        if (action == SyncAction || action == PurchaseAction || action == RestoreAction)
+        if (action == PurchaseAction || action == RestoreAction)
             StoreRequest(action, param);
     }
 
@@ -61,7 +61,7 @@ public static class WJUtils
     // It answers as a native plugin does, with "action##@##result##@##sku" sent to IapManager.Iap_Native_Callback.
     // There is no store here: a purchase ends as UserCancelled, a restore finds nothing.
 
-    const int SyncAction = 12100, PurchaseAction = 12110, RestoreAction = 12900;
+    const int PurchaseAction = 12110, RestoreAction = 12900;
     const int Success = 0, UserCancelled = 100, Other = 400;
 
     /// <summary>Only a test sets this: purchases then succeed.</summary>
@@ -71,13 +71,7 @@ public static class WJUtils
 
     static void StoreRequest(int action, string sku)
     {
-        if (action == SyncAction)
-        {
-            // No store to fetch prices from: no remote price file is written.
-            Engine.Report("store", "sync: no store reached");
-            StoreAnswer(action, Other, string.Empty);
-        }
-        else if (action == PurchaseAction)
+        if (action == PurchaseAction)
         {
             if (storePays && !storeOwned.Contains(sku)) storeOwned.Add(sku);
             Engine.Report("store", "purchase " + sku + ": " + (storePays ? "paid" : "cancelled"));

@@ -23,8 +23,6 @@ namespace UnityStub
         public string Url { get { return "http://127.0.0.1:" + Port; } }
         /// <summary>null: no upgrade asked; 0 or 1: version type 1 with that forced value.</summary>
         public int? UpgradeForced;
-        /// <summary>The download address of an upgrade (default: Url + "/download").</summary>
-        public string DownloadUrl;
         /// <summary>The answer's rt (0 ok, 9 busy, other values as the server may send).</summary>
         public int Rt = 0;
         public int CVersion = 1;
@@ -33,12 +31,11 @@ namespace UnityStub
 
         HttpListener listener;
 
-        public GameServer(string bundlesPath, int port = 0, int? upgradeForced = null, string downloadUrl = null)
+        public GameServer(string bundlesPath, int port = 0, int? upgradeForced = null)
         {
             BundlesPath = Path.GetFullPath(bundlesPath);
             Port = port;
             UpgradeForced = upgradeForced;
-            DownloadUrl = downloadUrl;
         }
 
         /// <summary>Listens on 127.0.0.1 at Port (a free one if 0; a later Start uses the same port again).</summary>
@@ -152,7 +149,7 @@ namespace UnityStub
                     {
                         type = UpgradeForced == null ? 0 : 1,
                         forced = UpgradeForced ?? 0,
-                        url = UpgradeForced == null ? "" : DownloadUrl ?? Url + "/download"
+                        url = UpgradeForced == null ? "" : Url + "/download"
                     },
                     stages = new
                     {

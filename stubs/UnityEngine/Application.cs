@@ -54,8 +54,6 @@ namespace UnityEngine
     {
         public TouchPhase phase { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 deltaPosition { get; set; }
-        public int fingerId { get; set; }
     }
 
     public static class Input

@@ -86,7 +86,6 @@ namespace UnityEngine
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { }
         public static RenderTexture GetTemporary(int width, int height, int depth = 0, RenderTextureFormat format = RenderTextureFormat.Default) { return new RenderTexture(width, height, depth); }
         public bool Create() { return true; }
-        public void Release() { }
     }
 
     public class Sprite : Object
@@ -120,7 +119,6 @@ namespace UnityEngine
         public Color color { get { return props.TryGetValue("_Color", out var c) ? (Color)c : Color.white; } set { props["_Color"] = value; } }
         public void CopyPropertiesFromMaterial(Material mat) { props = new Dictionary<string, object>(mat.props); }
         public void SetFloat(string name, float value) { props[name] = value; }
-        public float GetFloat(string name) { return props.TryGetValue(name, out var v) ? (float)v : 0f; }
         public void SetTexture(string name, Texture value) { props[name] = value; }
         public Texture GetTexture(string name) { return props.TryGetValue(name, out var v) ? v as Texture : null; }
     }

@@ -33,8 +33,6 @@ namespace UnityEngine
         [SerializeField] RuntimeAnimatorController m_Controller;
         // A copy starts afresh, as an instantiated Animator does.
         [NonSerialized] string[] current;
-        [NonSerialized] float[] weights;
-        [NonSerialized] System.Collections.Generic.Dictionary<string, bool> bools;
 
         public RuntimeAnimatorController runtimeAnimatorController { get { return m_Controller; } set { m_Controller = value; } }
         public int layerCount { get { return states.Length; } }
@@ -49,9 +47,6 @@ namespace UnityEngine
             if (current == null)
             {
                 current = (string[])states.Clone();
-                weights = new float[states.Length];
-                weights[0] = 1;
-                bools = new System.Collections.Generic.Dictionary<string, bool>();
             }
             return true;
         }
@@ -70,20 +65,10 @@ namespace UnityEngine
             return new AnimatorStateInfo { state = current[layerIndex] };
         }
 
-        /// <summary>A trigger stays set: no transition consumes it here.</summary>
-        public void SetTrigger(string name) { SetBool(name, true); }
-        public void SetBool(string name, bool value) { if (Playing()) bools[name] = value; }
-        public bool GetBool(string name) { return Playing() && bools.TryGetValue(name, out var v) && v; }
-
-        /// <summary>The base layer's weight stays 1, as in Unity.</summary>
-        public void SetLayerWeight(int layerIndex, float weight)
-        {
-            if (Playing() && layerIndex > 0 && layerIndex < weights.Length) weights[layerIndex] = weight;
-        }
-        public float GetLayerWeight(int layerIndex)
-        {
-            return Playing() && layerIndex >= 0 && layerIndex < weights.Length ? weights[layerIndex] : 0;
-        }
+        /// <summary>Parameters and layer weights drive no transitions here: nothing is kept.</summary>
+        public void SetTrigger(string name) { Playing(); }
+        public void SetBool(string name, bool value) { Playing(); }
+        public void SetLayerWeight(int layerIndex, float weight) { Playing(); }
     }
 
     /// <summary>Projection from the transform's position and rotation (scale ignored) onto a Screen.width x
@@ -94,7 +79,6 @@ namespace UnityEngine
         public float orthographicSize { get; set; } = 5;
         public float fieldOfView { get; set; } = 60;
         public float nearClipPlane { get; set; } = 0.3f;
-        public float farClipPlane { get; set; } = 1000;
         public int cullingMask { get; set; } = -1;
         public RenderTexture targetTexture { get; set; }
         public float aspect { get { return (float)Screen.width / Screen.height; } }
