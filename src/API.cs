@@ -81,11 +81,7 @@ public static class API
     public static void LoadNormalLevel()
     {
         MakeGameScene();
-        if (ActionMap.isEdit)
-        {
-            ActionMap.Load(LitJson.JsonMapper.ToObject(Resources.Load<TextAsset>("Map/levels").text)["levels"][UserData.Single.currLevel - 1001].ToJson());
-            UIManager.OpenWindow<MainView>();
-        }
+        EditLevel("Map/levels", UserData.Single.currLevel - 1001);
         Map.Ins.LoadRoom(ActionMap.isEdit ? UserData.Single.currLevel : -1, true);
         MsgHandle.Instance.Dispatcher(Define.Msg.GAME_START_MT_TAG, UserData.GameStartType.HOME_START);
         UserData.Single.SendGameStartMt(0);
@@ -98,9 +94,21 @@ public static class API
     public static void LoadBranchLevel(bool isPlayLogic)
     {
         MakeGameScene();
-        Map.Ins.LoadRoom(UserData.Single.GetBranchCurrLevel(UserData.currBranchTemplete), isPlayLogic);
+        var level = UserData.Single.GetBranchCurrLevel(UserData.currBranchTemplete);
+        EditLevel("Map/branchLevels", level - 2001);
+        Map.Ins.LoadRoom(level, isPlayLogic);
         MsgHandle.Instance.Dispatcher(Define.Msg.GAME_START_MT_TAG, UserData.GameStartType.HOME_START);
         UserData.Single.SendGameStartMt(0);
+    }
+
+    /// <summary>
+    /// In edit mode, the level at index in the levels file goes to the action map and the level's window opens.
+    /// </summary>
+    static void EditLevel(string levels, int index)
+    {
+        if (!ActionMap.isEdit) return;
+        ActionMap.Load(LitJson.JsonMapper.ToObject(Resources.Load<TextAsset>(levels).text)["levels"][index].ToJson());
+        UIManager.OpenWindow<MainView>();
     }
 
     /// <summary>

@@ -402,6 +402,174 @@ public partial class StringsTemplate
             }
             {
                 var temp = new StringsTemplate();
+                temp.key = "1007_1a";
+                temp.text_en = "Lock the door";
+                msData.Add(temp.key, temp);
+            }
+            {
+                var temp = new StringsTemplate();
+                temp.key = "1007_1b";
+                temp.text_en = "Open the door";
+                msData.Add(temp.key, temp);
+            }
+            {
+                var temp = new StringsTemplate();
+                temp.key = "1008_1a";
+                temp.text_en = "Turn off the gas";
+                msData.Add(temp.key, temp);
+            }
+            {
+                var temp = new StringsTemplate();
+                temp.key = "1008_1b";
+                temp.text_en = "Light a match";
+                msData.Add(temp.key, temp);
+            }
+            {
+                var temp = new StringsTemplate();
+                temp.key = "1009_1a";
+                temp.text_en = "Swim to the shore";
+                msData.Add(temp.key, temp);
+            }
+            {
+                var temp = new StringsTemplate();
+                temp.key = "1009_1b";
+                temp.text_en = "Swim out to sea";
+                msData.Add(temp.key, temp);
+            }
+            {
+                var temp = new StringsTemplate();
+                temp.key = "1010_1a";
+                temp.text_en = "Stay on the path";
+                msData.Add(temp.key, temp);
+            }
+            {
+                var temp = new StringsTemplate();
+                temp.key = "1010_1b";
+                temp.text_en = "Follow the stranger";
+                msData.Add(temp.key, temp);
+            }
+            {
+                var temp = new StringsTemplate();
+                temp.key = "1011_1a";
+                temp.text_en = "Wear a helmet";
+                msData.Add(temp.key, temp);
+            }
+            {
+                var temp = new StringsTemplate();
+                temp.key = "1011_1b";
+                temp.text_en = "Ride without one";
+                msData.Add(temp.key, temp);
+            }
+            {
+                var temp = new StringsTemplate();
+                temp.key = "1012_1a";
+                temp.text_en = "Call the fire brigade";
+                msData.Add(temp.key, temp);
+            }
+            {
+                var temp = new StringsTemplate();
+                temp.key = "1012_1b";
+                temp.text_en = "Hide under the bed";
+                msData.Add(temp.key, temp);
+            }
+            {
+                var temp = new StringsTemplate();
+                temp.key = "1013_1a";
+                temp.text_en = "Hold the railing";
+                msData.Add(temp.key, temp);
+            }
+            {
+                var temp = new StringsTemplate();
+                temp.key = "1013_1b";
+                temp.text_en = "Run down the stairs";
+                msData.Add(temp.key, temp);
+            }
+            {
+                var temp = new StringsTemplate();
+                temp.key = "1014_1a";
+                temp.text_en = "Keep the receipt";
+                msData.Add(temp.key, temp);
+            }
+            {
+                var temp = new StringsTemplate();
+                temp.key = "1014_1b";
+                temp.text_en = "Throw it away";
+                msData.Add(temp.key, temp);
+            }
+            {
+                var temp = new StringsTemplate();
+                temp.key = "1015_1a";
+                temp.text_en = "Wait for the green light";
+                msData.Add(temp.key, temp);
+            }
+            {
+                var temp = new StringsTemplate();
+                temp.key = "1015_1b";
+                temp.text_en = "Cross on red";
+                msData.Add(temp.key, temp);
+            }
+            {
+                var temp = new StringsTemplate();
+                temp.key = "1016_1a";
+                temp.text_en = "Ask a teacher";
+                msData.Add(temp.key, temp);
+            }
+            {
+                var temp = new StringsTemplate();
+                temp.key = "1016_1b";
+                temp.text_en = "Keep it secret";
+                msData.Add(temp.key, temp);
+            }
+            {
+                var temp = new StringsTemplate();
+                temp.key = "1017_1a";
+                temp.text_en = "Back away slowly";
+                msData.Add(temp.key, temp);
+            }
+            {
+                var temp = new StringsTemplate();
+                temp.key = "1017_1b";
+                temp.text_en = "Pet the dog";
+                msData.Add(temp.key, temp);
+            }
+            {
+                var temp = new StringsTemplate();
+                temp.key = "1018_1a";
+                temp.text_en = "Check the ice first";
+                msData.Add(temp.key, temp);
+            }
+            {
+                var temp = new StringsTemplate();
+                temp.key = "1018_1b";
+                temp.text_en = "Skate to the middle";
+                msData.Add(temp.key, temp);
+            }
+            {
+                var temp = new StringsTemplate();
+                temp.key = "1019_1a";
+                temp.text_en = "Step off the tracks";
+                msData.Add(temp.key, temp);
+            }
+            {
+                var temp = new StringsTemplate();
+                temp.key = "1019_1b";
+                temp.text_en = "Pick up the coin";
+                msData.Add(temp.key, temp);
+            }
+            {
+                var temp = new StringsTemplate();
+                temp.key = "1020_1a";
+                temp.text_en = "Leave the building";
+                msData.Add(temp.key, temp);
+            }
+            {
+                var temp = new StringsTemplate();
+                temp.key = "1020_1b";
+                temp.text_en = "Take the lift";
+                msData.Add(temp.key, temp);
+            }
+            {
+                var temp = new StringsTemplate();
                 temp.key = "2001_t1";
                 temp.text_en = "A stranger follows me home.";
                 msData.Add(temp.key, temp);

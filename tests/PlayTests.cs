@@ -91,6 +91,20 @@ public class PlayTests
         TestGame.Restart();
         Assert.Equal("Level 2", Tex("HomeView/LevelTex"));
         Assert.Equal(50, UserData.Single.gold);
+
+        // Past the last level the next is one picked before it, which exists and plays.
+        UserData.Single.currLevel = UserData.Single.maxUnlockLevel = 1000 + UserData.Single.maxLevelCnt;
+        StartLevel();
+        Assert.True(TestGame.Until(() => Choices().Length == 2), "the last level's choices");
+        TestGame.Run(0.1f);
+        Pointer.Click(Choices()[0].gameObject);
+        Assert.True(TestGame.Until(() => TestGame.Shown("ResultCView/btns/Continue")), "win screen");
+        TestGame.Click("ResultCView/btns/Continue");
+        int next = UserData.Single.currLevel;
+        Assert.InRange(next, 1011, 1019);
+        StartLevel();
+        Assert.Equal(next, Map.currRoomId);
+        Assert.True(TestGame.Until(() => Choices().Length == 2), "the next level's choices");
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -258,8 +272,9 @@ public class PlayTests
     public void EditModeLoadsTheStageFromResourcesAndEndsInMessageBoxes()
     {
         TestGame.Start(edit: true);
+        UserData.Single.currLevel = 1006;
         StartLevel();
-        Assert.Equal("Stage1001(Clone)", GameObject.FindGameObjectWithTag("SceneRoot").transform.GetChild(0).name);
+        Assert.Equal("Stage1006(Clone)", GameObject.FindGameObjectWithTag("SceneRoot").transform.GetChild(0).name);
         Pick(0, 1);
         Assert.True(TestGame.Until(() => TestGame.Shown("MessageBox") && Tex("MessageBox/Text") == "GAME OVER！"), "game over box");
         TestGame.Run(3);
@@ -268,9 +283,16 @@ public class PlayTests
 
         TestGame.Click("MainView/Home");
         Assert.True(TestGame.Until(() => TestGame.Shown("HomeView")), "home");
-        StartLevel();
-        Pick(0, 0);
-        Pick(1, 1);
+        // A side story's level: its level data too comes from the levels file.
+        var story = BranchTemplate.Tem(1);
+        UserData.Single.UnlockBranch(story, story.begin);
+        Assert.True(TestGame.Until(() => WebApi.GetLevelConfig(story.begin) != null, 120), "config");
+        TestGame.Click("HomeView/Plot");
+        TestGame.Click("StoriesView/Con/ScrollView/Viewport/Content/Item[0]");
+        Assert.True(TestGame.Until(() => Choices().Length == 3), "the story's choices");
+        Assert.Equal("Stage" + story.begin + "(Clone)", GameObject.FindGameObjectWithTag("SceneRoot").transform.GetChild(0).name);
+        TestGame.Run(0.1f);
+        Pointer.Click(Choices()[0].gameObject);
         Assert.True(TestGame.Until(() => TestGame.Shown("MessageBox") && Tex("MessageBox/Text") == "完成关卡！"), "level end box");
         TestGame.Run(3);
         Assert.False(TestGame.Shown("ResultCView"));

@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
+using System.Text;
 using MiniFramework;
 using UnityEngine;
 using UnityEngine.UI;
@@ -9,24 +10,26 @@ using UnityStub;
 using Xunit;
 
 // [Server]: the config from the game's server, downloaded levels, no network or no server, the upgrade prompt.
-// Each test has its own server stand-in on a free loopback port, serving its own copy of the bundles.
+// Each test has its own server stand-in on a free loopback port, packing its own copy of the stages.
 public class ServerTests : IDisposable
 {
-    readonly string bundles = Path.Combine(Path.GetTempPath(), "server-test-" + Guid.NewGuid().ToString("N"));
+    readonly string stages = Path.Combine(Path.GetTempPath(), "server-test-" + Guid.NewGuid().ToString("N"));
     readonly GameServer server;
 
     public ServerTests()
     {
-        Directory.CreateDirectory(bundles);
-        File.Copy(Path.Combine(TestGame.Repo, "stubs", "Server", "bundles", "Stage1006.bundle"), Bundle(1006));
-        server = new GameServer(bundles, 0);
+        Directory.CreateDirectory(stages);
+        CopyStage(1006);
+        server = new GameServer(stages, 0);
         server.Start();
     }
 
-    public void Dispose() { server.Stop(); Directory.Delete(bundles, true); }
+    public void Dispose() { server.Stop(); Directory.Delete(stages, true); }
 
-    string Bundle(int id) { return Path.Combine(bundles, "Stage" + id + ".bundle"); }
-    string Md5(int id) { return Convert.ToHexStringLower(MD5.HashData(File.ReadAllBytes(Bundle(id)))); }
+    string Stage(int id) { return Path.Combine(stages, "stage" + id + ".prefab"); }
+    void CopyStage(int id) { File.Copy(Path.Combine(TestGame.Repo, "src", "Resources", "Room", "stage" + id + ".prefab"), Stage(id)); }
+    /// <summary>The md5 of the level's bundle as the server packs it now: the asset name Stage{id} mapped to the prefab.</summary>
+    string Md5(int id) { return Convert.ToHexStringLower(MD5.HashData(Encoding.UTF8.GetBytes("{\"Stage" + id + "\":\n" + File.ReadAllText(Stage(id)) + "}\n"))); }
 
     /// <summary>A first start against this server, up to the home screen with the config answered.</summary>
     void Start() { TestGame.Start(setup: () => Constant.Get().serverUrl = server.Url); Settle(); }
@@ -165,7 +168,7 @@ public class ServerTests : IDisposable
     public void AFailedDownloadIsTriedThreeTimes()
     {
         Start();
-        File.Delete(Bundle(1006));
+        File.Delete(Stage(1006));
         StartLevel(1006);
         Assert.True(Until(() => !string.IsNullOrEmpty(Message())));
         Settle();
@@ -184,7 +187,7 @@ public class ServerTests : IDisposable
         Assert.True(Until(() => Kept(1006)));
         var old = Path.Combine(TestGame.Data, "Res", Md5(1006));
 
-        File.AppendAllText(Bundle(1006), "\n");
+        File.AppendAllText(Stage(1006), "\n");
         Restart();
         StartLevel(1006);
         Assert.True(Until(() => Playing(1006)));
@@ -202,8 +205,8 @@ public class ServerTests : IDisposable
     [InlineData(1006, new[] { 1006, 1007 })]
     public void WhichLevelsArePreloaded(int current, int[] kept)
     {
-        foreach (var id in new[] { 1007, 1008 })
-            File.WriteAllText(Bundle(id), File.ReadAllText(Bundle(1006)).Replace("Stage1006", "Stage" + id));
+        CopyStage(1007);
+        CopyStage(1008);
         server.DownloadStageCount = 1;
         Start();
         StartLevel(current);

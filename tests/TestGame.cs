@@ -36,7 +36,7 @@ static class TestGame
         {
             // The test holds a pool thread while it runs frames: the web requests and the servers get their own at once.
             System.Threading.ThreadPool.SetMinThreads(16, 16);
-            server = new GameServer(Path.Combine(Repo, "stubs", "Server", "bundles"));
+            server = new GameServer(Path.Combine(Repo, "src", "Resources", "Room"));
             server.Start();
         }
         Host.Start<GameLoad>(Repo, Data, g =>

@@ -45,7 +45,7 @@ static class Program
         if (server)
         {
             var url = Constant.Get().serverUrl;
-            gameServer = new GameServer(Path.Combine(repo, "stubs", "Server", "bundles"), new Uri(url).Port, upgrade);
+            gameServer = new GameServer(Path.Combine(repo, "src", "Resources", "Room"), new Uri(url).Port, upgrade);
             try { gameServer.Start(); Engine.Output("[server] listening at " + gameServer.Url); }
             catch (Exception e) { Engine.Output("[server] cannot listen at " + url + ": " + e.Message); gameServer = null; }
         }

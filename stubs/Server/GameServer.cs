@@ -1,6 +1,8 @@
-// Stand-in for the game's server (not the real one): a small HTTP server on loopback. POST /getconf answers the
-// config in the shape WebApi reads, built from the stage bundle files (Stage{id}.bundle) in its folder with each
-// file's md5; GET serves those bundle files. It reports each request it serves.
+// Stand-in for the game's server (not the real one): a small HTTP server on loopback. It packs each stage prefab
+// (stage{id}.prefab) in its folder past the built-in ones (1005, ResManager's MaxBuiltInLevelID) as the bundle
+// Stage{id}.bundle: a JSON object mapping the asset name Stage{id} to the prefab. POST /getconf answers the config
+// in the shape WebApi reads, listing those bundles with the md5 of their packed bytes; GET serves them. It reports
+// each request it serves.
 using System;
 using System.IO;
 using System.Linq;
@@ -16,8 +18,9 @@ namespace UnityStub
 {
     public class GameServer
     {
-        /// <summary>The folder of the stage bundle files, named Stage{id}.bundle.</summary>
-        public readonly string BundlesPath;
+        /// <summary>The folder of the stage prefabs, named stage{id}.prefab.</summary>
+        public readonly string StagesPath;
+        const int LastBuiltInStage = 1005;
         /// <summary>The port it listens on; 0 until Start picks a free one when none was given.</summary>
         public int Port { get; private set; }
         public string Url { get { return "http://127.0.0.1:" + Port; } }
@@ -31,9 +34,9 @@ namespace UnityStub
 
         HttpListener listener;
 
-        public GameServer(string bundlesPath, int port = 0, int? upgradeForced = null)
+        public GameServer(string stagesPath, int port = 0, int? upgradeForced = null)
         {
-            BundlesPath = Path.GetFullPath(bundlesPath);
+            StagesPath = Path.GetFullPath(stagesPath);
             Port = port;
             UpgradeForced = upgradeForced;
         }
@@ -97,9 +100,8 @@ namespace UnityStub
             var stage = method == "GET" ? Stages().FirstOrDefault(s => "/bundles/" + s.file == path) : null;
             if (stage != null)
             {
-                var bytes = File.ReadAllBytes(Path.Combine(BundlesPath, stage.file));
-                Engine.Report("server", "GET " + path + " -> " + bytes.Length + " bytes");
-                Send(ctx, 200, "application/octet-stream", bytes);
+                Engine.Report("server", "GET " + path + " -> " + stage.bytes.Length + " bytes");
+                Send(ctx, 200, "application/octet-stream", stage.bytes);
                 return;
             }
             Engine.Report("server", method + " " + path + " -> 404");
@@ -116,20 +118,20 @@ namespace UnityStub
             r.Close();
         }
 
-        class Stage { public int id; public string file, md5; }
+        class Stage { public int id; public string file, md5; public byte[] bytes; }
 
-        /// <summary>The bundle files now in the folder, by id, each with its md5 (lower-case hex).</summary>
+        /// <summary>The stages now in the folder past the built-in ones, by id, each packed with its md5 (lower-case hex).</summary>
         Stage[] Stages()
         {
-            if (!Directory.Exists(BundlesPath)) return new Stage[0];
-            return Directory.GetFiles(BundlesPath)
-                .Select(f => new { f, m = Regex.Match(Path.GetFileName(f), @"^Stage(\d+)\.bundle$") })
-                .Where(x => x.m.Success)
-                .Select(x => new Stage
+            if (!Directory.Exists(StagesPath)) return new Stage[0];
+            return Directory.GetFiles(StagesPath)
+                .Select(f => new { f, m = Regex.Match(Path.GetFileName(f), @"^stage(\d+)\.prefab$", RegexOptions.IgnoreCase) })
+                .Where(x => x.m.Success && int.Parse(x.m.Groups[1].Value) > LastBuiltInStage)
+                .Select(x =>
                 {
-                    id = int.Parse(x.m.Groups[1].Value),
-                    file = Path.GetFileName(x.f),
-                    md5 = Convert.ToHexStringLower(MD5.HashData(File.ReadAllBytes(x.f)))
+                    int id = int.Parse(x.m.Groups[1].Value);
+                    var bytes = Encoding.UTF8.GetBytes("{\"Stage" + id + "\":\n" + File.ReadAllText(x.f) + "}\n");
+                    return new Stage { id = id, file = "Stage" + id + ".bundle", bytes = bytes, md5 = Convert.ToHexStringLower(MD5.HashData(bytes)) };
                 })
                 .OrderBy(s => s.id)
                 .ToArray();
