@@ -19,17 +19,17 @@ public class PlayTests
             .Where(c => c.gameObject.activeSelf && !c.Find("ok").gameObject.activeSelf && !c.Find("fail").gameObject.activeSelf).ToArray();
     }
 
-    /// <summary>Waits for the choices of the given choice id, drawn (their Start has run).</summary>
-    static void WaitChoices(int choice)
+    /// <summary>Waits for the count choices of the given choice id, drawn (their Start has run).</summary>
+    static void WaitChoices(int choice, int count = 3)
     {
-        Assert.True(TestGame.Until(() => Choices().Length == 3 && UserData.Single.ChooseId == choice), "choices " + choice);
+        Assert.True(TestGame.Until(() => Choices().Length == count && UserData.Single.ChooseId == choice), "choices " + choice);
         TestGame.Run(0.1f);
     }
 
     /// <summary>Waits for the choices of the given choice id, then taps the one at index.</summary>
-    static void Pick(int choice, int index)
+    static void Pick(int choice, int index, int count = 3)
     {
-        WaitChoices(choice);
+        WaitChoices(choice, count);
         Pointer.Click(Choices()[index].gameObject);
         TestGame.Run(0.2f);
     }
@@ -95,16 +95,14 @@ public class PlayTests
         // Past the last level the next is one picked before it, which exists and plays.
         UserData.Single.currLevel = UserData.Single.maxUnlockLevel = 1000 + UserData.Single.maxLevelCnt;
         StartLevel();
-        Assert.True(TestGame.Until(() => Choices().Length == 2), "the last level's choices");
-        TestGame.Run(0.1f);
-        Pointer.Click(Choices()[0].gameObject);
+        Pick(0, 0, 2);
         Assert.True(TestGame.Until(() => TestGame.Shown("ResultCView/btns/Continue")), "win screen");
         TestGame.Click("ResultCView/btns/Continue");
         int next = UserData.Single.currLevel;
         Assert.InRange(next, 1011, 1019);
         StartLevel();
         Assert.Equal(next, Map.currRoomId);
-        Assert.True(TestGame.Until(() => Choices().Length == 2), "the next level's choices");
+        WaitChoices(0, 2);
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -289,10 +287,9 @@ public class PlayTests
         Assert.True(TestGame.Until(() => WebApi.GetLevelConfig(story.begin) != null, 120), "config");
         TestGame.Click("HomeView/Plot");
         TestGame.Click("StoriesView/Con/ScrollView/Viewport/Content/Item[0]");
-        Assert.True(TestGame.Until(() => Choices().Length == 3), "the story's choices");
+        WaitChoices(0);
         Assert.Equal("Stage" + story.begin + "(Clone)", GameObject.FindGameObjectWithTag("SceneRoot").transform.GetChild(0).name);
-        TestGame.Run(0.1f);
-        Pointer.Click(Choices()[0].gameObject);
+        Pick(0, 0);
         Assert.True(TestGame.Until(() => TestGame.Shown("MessageBox") && Tex("MessageBox/Text") == "完成关卡！"), "level end box");
         TestGame.Run(3);
         Assert.False(TestGame.Shown("ResultCView"));
