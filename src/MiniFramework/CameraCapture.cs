@@ -51,9 +51,8 @@ namespace MiniFramework
             //Get Capture
             RenderTexture.active = tex;
             var texX2D = new Texture2D(Screen.width, Screen.height);
-            // ReadPixels reads from RenderTexture.active. The destination offset puts the first
-            // row read at texture row 20.
-            texX2D.ReadPixels(new Rect(0, 0, texX2D.width, texX2D.height), 0, 20);
+            // ReadPixels reads from RenderTexture.active.
+            texX2D.ReadPixels(new Rect(0, 0, texX2D.width, texX2D.height), 0, 0);
             texX2D.Apply();
 
             //Clear
@@ -65,6 +64,7 @@ namespace MiniFramework
 
             string path = string.Format("{0}/MiniFramework/Resources/Map/Picture/{1}.png", Application.dataPath, name);
             System.IO.File.WriteAllBytes(path, texX2D.EncodeToPNG());
+            UnityEngine.Object.Destroy(texX2D);
         }
     }
 }
