@@ -85,6 +85,7 @@ namespace UnityEngine
         public RenderTexture(int width, int height, int depth) { w = width; h = height; }
         public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { }
         public static RenderTexture GetTemporary(int width, int height, int depth = 0, RenderTextureFormat format = RenderTextureFormat.Default) { return new RenderTexture(width, height, depth); }
+        public static void ReleaseTemporary(RenderTexture temp) { }
         public bool Create() { return true; }
     }
 

@@ -52,6 +52,8 @@ namespace MiniFramework.Editor
 
         public void Clear()
         {
+            for (int i = 0; i < transform.childCount; i++)
+                RenderTexture.ReleaseTemporary(transform.GetChild(i).GetComponentInChildren<Camera>().targetTexture);
             Utils.RemoveAllChildren(transform);
             posIndex = 0;
         }
