@@ -32,6 +32,37 @@ public class OwnClassesTests
         Assert.Empty(Engine.Exceptions);
     }
 
+    class Listener
+    {
+        public MsgHandle bus;
+        public int a, b, r;
+        public void A() { a++; }
+        public void B() { b++; }
+        public void R() { r++; bus.Remove(Def.Msg.UPDATE_CAMERA_TRANSFORM, R); }
+        public static int s;
+        public static void S() { s++; }
+    }
+
+    [Fact]
+    public void MsgHandleRemovesTheGivenListenerAndCallsTheNextAfterOneThatRemovesItself()
+    {
+        var bus = new MsgHandle();
+        var l = new Listener { bus = bus };
+        bus.Add(Def.Msg.CAMERA_PICTURE, l.A);
+        bus.Add(Def.Msg.CAMERA_PICTURE, l.B);
+        bus.Add(Def.Msg.CAMERA_PICTURE, Listener.S);
+        bus.Remove(Def.Msg.CAMERA_PICTURE, l.A);
+        bus.Remove(Def.Msg.CAMERA_PICTURE, Listener.S);
+        bus.Dispatcher(Def.Msg.CAMERA_PICTURE);
+        Assert.Equal((0, 1, 0), (l.a, l.b, Listener.s));
+
+        bus.Add(Def.Msg.UPDATE_CAMERA_TRANSFORM, l.R);
+        bus.Add(Def.Msg.UPDATE_CAMERA_TRANSFORM, l.B);
+        bus.Dispatcher(Def.Msg.UPDATE_CAMERA_TRANSFORM);
+        bus.Dispatcher(Def.Msg.UPDATE_CAMERA_TRANSFORM);
+        Assert.Equal((1, 3), (l.r, l.b));
+    }
+
     [Fact]
     public void GetStringGivesTheTextOfAKnownIdAndEmptyForAMissingOne()
     {

@@ -61,19 +61,18 @@ namespace MiniFramework
         }
         
         /// <summary>
-        /// This matches only by the target object's hash code, not by method. Both the stored and
-        /// the given callback need a non-null Target (an instance method or a closure).
+        /// This matches the callback by its target object and method, so a static method works too.
         /// </summary>
         void RemoveChild(Enum eventType, Delegate Callback)
         {
             List<Delegate> outer = null;
             if (ListenerDictionary.TryGetValue(eventType, out outer))
             {
-                // The scan runs from the end, so when one object has several listeners on the same
-                // event, the most recently added one is removed.
+                // The scan runs from the end, so when the same callback was added several times, the
+                // most recently added one is removed.
                 for (int i = outer.Count - 1; i >= 0; i--)
                 {
-                    if (outer[i].Target.GetHashCode() == Callback.Target.GetHashCode())
+                    if (outer[i].Equals(Callback))
                     {
                         outer.RemoveAt(i);
                         // At most one entry is removed per call, and an emptied list stays in the
@@ -146,14 +145,16 @@ namespace MiniFramework
             if (ListenerDictionary.TryGetValue(eventType, out outer))
             {
                 // Count is read on every pass, so a listener added during dispatch runs in the
-                // same dispatch. A removal during dispatch can cause the next listener to be
-                // skipped.
+                // same dispatch. A removal during dispatch shifts the list, so the same index is
+                // read again and the next listener is not skipped.
                 for (int i = 0; i < outer.Count; i++)
                 {
                     // DynamicInvoke checks the arguments only at call time. A count or type that
                     // does not match the registered delegate throws, and an exception from a
                     // listener stops the remaining listeners.
-                    outer[i].DynamicInvoke(null);
+                    Delegate d = outer[i];
+                    d.DynamicInvoke(null);
+                    if (i < outer.Count && outer[i] != d) i--;
                 }
             }
         }
@@ -166,7 +167,9 @@ namespace MiniFramework
                 for (int i = 0; i < outer.Count; i++)
                 {
                     // Arguments are boxed into an object array on every call.
-                    outer[i].DynamicInvoke(new object[] { arg0 });
+                    Delegate d = outer[i];
+                    d.DynamicInvoke(new object[] { arg0 });
+                    if (i < outer.Count && outer[i] != d) i--;
                 }
             }
         }
@@ -178,7 +181,9 @@ namespace MiniFramework
             {
                 for (int i = 0; i < outer.Count; i++)
                 {
-                    outer[i].DynamicInvoke(new object[] { arg0, arg1 });
+                    Delegate d = outer[i];
+                    d.DynamicInvoke(new object[] { arg0, arg1 });
+                    if (i < outer.Count && outer[i] != d) i--;
                 }
             }
         }
@@ -190,7 +195,9 @@ namespace MiniFramework
             {
                 for (int i = 0; i < outer.Count; i++)
                 {
-                    outer[i].DynamicInvoke(new object[] { arg0, arg1, arg2 });
+                    Delegate d = outer[i];
+                    d.DynamicInvoke(new object[] { arg0, arg1, arg2 });
+                    if (i < outer.Count && outer[i] != d) i--;
                 }
             }
         }
@@ -202,7 +209,9 @@ namespace MiniFramework
             {
                 for (int i = 0; i < outer.Count; i++)
                 {
-                    outer[i].DynamicInvoke(new object[] { arg0, arg1, arg2, arg3 });
+                    Delegate d = outer[i];
+                    d.DynamicInvoke(new object[] { arg0, arg1, arg2, arg3 });
+                    if (i < outer.Count && outer[i] != d) i--;
                 }
             }
         }
@@ -214,7 +223,9 @@ namespace MiniFramework
             {
                 for (int i = 0; i < outer.Count; i++)
                 {
-                    outer[i].DynamicInvoke(new object[] { arg0, arg1, arg2, arg3, arg4 });
+                    Delegate d = outer[i];
+                    d.DynamicInvoke(new object[] { arg0, arg1, arg2, arg3, arg4 });
+                    if (i < outer.Count && outer[i] != d) i--;
                 }
             }
         }
