@@ -63,6 +63,27 @@ public class OwnClassesTests
         Assert.Equal((1, 3), (l.r, l.b));
     }
 
+    class Ticks
+    {
+        public int n;
+        public Ticks drop;
+        public void Tick(float time) { n++; if (drop != null) TimerManager.Ins.UnRegisterTimer(drop.GetHashCode()); }
+    }
+
+    [Fact]
+    public void TimerManagerGoesOnWhenACallbackUnregistersOtherTimers()
+    {
+        TimerManager.Init();
+        Ticks a = new Ticks(), c = new Ticks(), b = new Ticks { drop = a };
+        TimerManager.Ins.RegisterTimer(1, 0, null, a.Tick);
+        TimerManager.Ins.RegisterTimer(1, 0, null, a.Tick);
+        TimerManager.Ins.RegisterTimer(1, 0, null, c.Tick);
+        TimerManager.Ins.RegisterTimer(1, 0, null, b.Tick);
+        TimerManager.Ins.UpdateTimes(1);
+        TimerManager.Ins.UpdateTimes(1);
+        Assert.Equal((0, 2, 2), (a.n, b.n, c.n));
+    }
+
     [Fact]
     public void GetStringGivesTheTextOfAKnownIdAndEmptyForAMissingOne()
     {

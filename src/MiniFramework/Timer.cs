@@ -70,10 +70,12 @@ namespace MiniFramework
 
         public void UpdateTimes(float deltaTime)
         {
-            // The loop runs backwards because a finishing timer removes itself from _timers during
-            // Update.
-            for (int i = _timers.Count - 1; i >= 0; i--)
-                _timers[i].Update(deltaTime);
+            // The loop runs backwards over a copy because timers leave _timers during Update (a
+            // finishing timer removes itself, and a callback can unregister others); a timer
+            // removed before its turn is skipped.
+            var timers = _timers.ToArray();
+            for (int i = timers.Length - 1; i >= 0; i--)
+                if (_timers.Contains(timers[i])) timers[i].Update(deltaTime);
         }
     }
 
