@@ -23,6 +23,7 @@ public class ResultBView : BaseView
     private Transform contiune;
     private float time;
     private bool isClickDouble;
+    private bool isDoubled;
     private Transform boxEff;
     private Transform reset;
     private bool isClickReset;
@@ -113,6 +114,7 @@ public class ResultBView : BaseView
         }
         isClick = false;
         isClickDouble = false;
+        isDoubled = false;
         isClickHome = false;
         isClickReset = false;
         var data = UserData.Single;
@@ -210,7 +212,7 @@ public class ResultBView : BaseView
     void OnDouble(GameObject go)
     {
         // A second tap while a video is running or after a reward only shows a message.
-        if (isClickDouble)
+        if (isClickDouble || isDoubled)
         {
             MessageBox.Create(Common.GetString("10000"));
             return;
@@ -225,6 +227,7 @@ public class ResultBView : BaseView
             //发放奖励
             if (isSuccess)
             {
+                isDoubled = true;
                 GoldView.AddGold(pass_Level_Gold*(Define.Vedio_Double - 1), transform.Find("btns/Double/Gold").GetComponent<RectTransform>(),
                 UserData.CoinChange.CoinDouble);
                 Utils.SetUIGrey(transform.Find("btns/Double"), true, true);
@@ -247,7 +250,8 @@ public class ResultBView : BaseView
         if (time > 0)
         {
             time -= Time.deltaTime;
-            // When the timer runs out, doubling is unlocked again, even after a paid reward.
+            // When the timer runs out, the lock is cleared, even after a paid reward; isDoubled
+            // still keeps a second one from being paid.
             if (time < 0)
             {
                 isClickDouble = false;

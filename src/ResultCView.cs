@@ -60,6 +60,8 @@ public class ResultCView : BaseView
 
     private bool isClickDouble;
 
+    private bool isDoubled;
+
     private bool isClickReset;
 
     private void Awake()
@@ -167,6 +169,7 @@ public class ResultCView : BaseView
         }
         isClick = false;
         isClickDouble = false;
+        isDoubled = false;
         isClickHome = false;
         isClickReset = false;
         // Granted before currLevel changes.
@@ -255,7 +258,7 @@ public class ResultCView : BaseView
     private void Update()
     {
         // Counts down only after OnDouble sets time. Clearing isClickDouble here re-enables the
-        // double, Continue and Reset buttons.
+        // double (until it has paid once), Continue and Reset buttons.
         if (time > 0f)
         {
             time -= Time.deltaTime;
@@ -268,7 +271,7 @@ public class ResultCView : BaseView
 
     private void OnDouble(GameObject go)
     {
-        if (!isClickDouble)
+        if (!isClickDouble && !isDoubled)
         {
             // isClickDouble is cleared by Update 1.1 s after a tap, whatever the ad result. Until
             // then, Continue and Reset ignore clicks.
@@ -279,6 +282,7 @@ public class ResultCView : BaseView
             {
                 if (isSuccess)
                 {
+                    isDoubled = true;
                     // The base reward was already granted in Init, so only (multiplier - 1) more
                     // is added. With 50 gold and a multiplier of 3, that is 50 + 100 = 150, which
                     // matches doubleValueTex.
@@ -289,7 +293,7 @@ public class ResultCView : BaseView
                 else
                 {
                     // A failed or closed ad clears the flag at once so the player can retry. A
-                    // success leaves it set, and the button is greyed.
+                    // success sets isDoubled instead, and the button is greyed.
                     isClickDouble = false;
                 }
             }, delegate

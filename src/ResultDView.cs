@@ -40,6 +40,7 @@ public class ResultDView : BaseView
     bool isClickHome;
     float time;
     bool isClickDouble;
+    bool isDoubled;
     bool isClickReset;
 
     private void Awake()
@@ -174,6 +175,7 @@ public class ResultDView : BaseView
         // The click guards are reset on every Init, because the view instance is reused.
         isClick = false;
         this.isClickDouble = false;
+        this.isDoubled = false;
         this.isClickHome = false;
         this.isClickReset = false;
 
@@ -290,13 +292,13 @@ public class ResultDView : BaseView
 
     void OnDouble(GameObject go)
     {
-        if (isClickDouble)
+        if (isClickDouble || isDoubled)
         {
             MessageBox.Create(Common.GetString("10000"));
             return;
         }
-        // The lock is also cleared when the ad fails or closes. It stays set only after a
-        // successful double, which stops a second payout.
+        // The lock is also cleared when the ad fails or closes. A successful double sets
+        // isDoubled, which stops a second payout.
         time = 1.1f;
         isClickDouble = true;
 
@@ -306,6 +308,7 @@ public class ResultDView : BaseView
         {
             if (isSuccess)
             {
+                isDoubled = true;
                 // The base amount was already granted in Init, so only (multiplier - 1) times the
                 // coins is added here. For example, with 50 coins and a multiplier of 3, this adds
                 // 100.

@@ -124,6 +124,9 @@ public class PlayTests
         TestGame.Click("ResultCView/btns/Double");
         Assert.True(TestGame.Reported("[ads] rewarded video LevelWin completed"));
         Assert.True(TestGame.Until(() => UserData.Single.gold == 50 * Define.Vedio_Double), "doubled coins");
+        // A tap after the 1.1 s lock pays nothing more.
+        TestGame.Click("ResultCView/btns/Double");
+        Assert.False(TestGame.Until(() => UserData.Single.gold != 50 * Define.Vedio_Double, 3), "paid once");
 
         Assert.True(TestGame.Until(() => TestGame.Shown("ResultCView/btns/Reset")));
         TestGame.Click("ResultCView/btns/Reset");
