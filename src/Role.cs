@@ -2,6 +2,7 @@ using DG.Tweening;
 using MiniFramework;
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using UnityEngine;
 
 /// <summary>
@@ -301,11 +302,11 @@ public class Role : MonoBehaviour
             string[] val = action.s.Split(':');
             if(val.Length>1)
             {
-                speed = new Vector2(float.Parse(val[0]), float.Parse(val[1]));
+                speed = new Vector2(float.Parse(val[0], CultureInfo.InvariantCulture), float.Parse(val[1], CultureInfo.InvariantCulture));
             }
             else
             {
-                speed=new Vector2(float.Parse(val[0]),0);
+                speed=new Vector2(float.Parse(val[0], CultureInfo.InvariantCulture),0);
             }
         }
         else
@@ -320,11 +321,11 @@ public class Role : MonoBehaviour
             // A single value scales camera x only.
             if (val.Length == 1)
             {        
-                cameraMoveScale = Vector2.right * float.Parse(val[0]);
+                cameraMoveScale = Vector2.right * float.Parse(val[0], CultureInfo.InvariantCulture);
             }
             else
             {
-                cameraMoveScale = new Vector2(float.Parse(val[0]), float.Parse(val[1]));
+                cameraMoveScale = new Vector2(float.Parse(val[0], CultureInfo.InvariantCulture), float.Parse(val[1], CultureInfo.InvariantCulture));
             }
         }
         else
@@ -392,7 +393,7 @@ public class Role : MonoBehaviour
         {
             if(strs.Length>1)
             {
-                StartCoroutine(DelayPlayAudio(audioName, float.Parse(strs[1]),soundData.IsLoop));
+                StartCoroutine(DelayPlayAudio(audioName, float.Parse(strs[1], CultureInfo.InvariantCulture),soundData.IsLoop));
             }
             else
             {

@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Globalization;
 using UnityEngine;
 using MiniFramework;
 using UnityEngine.UI;
@@ -69,7 +70,7 @@ public class TalkView : BaseView
 			temStr = arr[0];
 			if (arr.Length > 1)
 			{
-				delay = float.Parse(arr[1]);
+				delay = float.Parse(arr[1], CultureInfo.InvariantCulture);
 			}
 			// The delay comes before the bubble is shown; for the first entry it defaults to 0.
 			yield return new WaitForSeconds(delay);
@@ -78,7 +79,7 @@ public class TalkView : BaseView
 			if (arr.Length > 2)
 			{
 				var temV3 = arr[2].Split('_');
-				offerPos = new Vector3(float.Parse(temV3[0]), float.Parse(temV3[1]), 0);
+				offerPos = new Vector3(float.Parse(temV3[0], CultureInfo.InvariantCulture), float.Parse(temV3[1], CultureInfo.InvariantCulture), 0);
 				// Called right away so the bubble moves to the new offset before it is drawn.
 				Update();
 			}

@@ -300,6 +300,22 @@ public class PlayTests
     }
 
     [Fact]
+    public void ATalkDelayReadsTheSameUnderACommaDecimalLocale()
+    {
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            TestGame.Start();
+            StartLevel();
+            // Level 1001's first bubble is a line for 2 s, then the emoji after a 0.5 s delay.
+            Assert.True(TestGame.Until(() => TestGame.Shown("TalkView/Image/TipImg"), 4), "emoji");
+            Assert.Empty(Engine.Exceptions);
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
+    }
+
+    [Fact]
     public void PauseTimeIsLeftOutOfTheLevelTime()
     {
         TestGame.Start();
