@@ -98,6 +98,7 @@ public class Widget
             set
             {
                 _cnt = value;
+                _pro = 0;
                 // The bar is rebuilt from scratch on every assignment, so it always has exactly
                 // cnt segments.
                 Utils.RemoveAllChildren(proCon);

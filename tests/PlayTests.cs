@@ -79,6 +79,12 @@ public class PlayTests
         Assert.Equal("Hit him with the lamp", Choices()[0].Find("Text").GetComponent<Text>().text);
         Pick(0, 0);
         Assert.True(TestGame.Until(() => Lit("green") == 1), "right choice lights the bar");
+        // The bar's count given again starts its fills again at the first segment.
+        var lp = (Widget.LevelProgress)typeof(MainView).GetField("lp", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(UIManager.GetWindow<MainView>());
+        lp.cnt = 2;
+        TestGame.Run(0.1f);
+        lp.progressAdd = true;
+        Assert.True(Host.Find("MainView/pro/bg").transform.GetChild(0).Find("green").gameObject.activeSelf, "first segment");
         Pick(1, 1);
         Assert.True(TestGame.Until(() => TestGame.Shown("ResultCView")), "win screen");
         Assert.True(TestGame.Until(() => UserData.Single.gold == 50), "coins");
