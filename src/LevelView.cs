@@ -128,9 +128,11 @@ public class LevelView : BaseView
         if (lev == currLevel)
         {
             // Only one pulse tween exists; when the current level lands in a different recycled
-            // cell the old tween is completed and killed before a new one starts.
+            // cell the old tween is rewound, which puts its cell back to scale 1, and killed before
+            // a new one starts.
             if (tweenTrsIndex != trsIndex && tween != null)
             {
+                tween.Rewind();
                 tween.Kill(true);
                 tween = null;
             }

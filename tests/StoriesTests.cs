@@ -55,6 +55,18 @@ public class StoriesTests
         TestGame.Click(Cells + "1003");
         Assert.True(TestGame.Until(() => Playing(1003)));
         Assert.Equal(1003, UserData.Single.currLevel);
+
+        // 1003 now pulses; once 1001 is picked again, 1003 is back at its size.
+        TestGame.Click("MainView/Home");
+        Assert.True(TestGame.Until(() => TestGame.Shown("HomeView")), "home");
+        TestGame.Click("HomeView/Level");
+        TestGame.Run(0.3f);
+        TestGame.Click(Cells + "1001");
+        Assert.True(TestGame.Until(() => Playing(1001)));
+        TestGame.Click("MainView/Home");
+        Assert.True(TestGame.Until(() => TestGame.Shown("HomeView")), "home");
+        TestGame.Click("HomeView/Level");
+        Assert.Equal(1f, Host.Find(Cells + "1003").transform.localScale.x);
         Assert.Empty(Engine.Exceptions);
     }
 

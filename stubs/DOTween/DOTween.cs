@@ -1,6 +1,6 @@
 // Stand-in for DOTween (not DOTween): tweens that move their value over frames on the engine's loop, with the members
 // the game's scripts call: DOTween.To, the Transform and Camera shortcuts, delay, ease, loops, OnUpdate, OnComplete,
-// Pause, Play and Kill. A DontDestroyOnLoad object "[DOTween]" advances every tween by Time.deltaTime in its Update;
+// Pause, Play, Rewind and Kill. A DontDestroyOnLoad object "[DOTween]" advances every tween by Time.deltaTime in its Update;
 // it is made when a tween starts and made again if it is gone (destroyed, or left behind by Engine.Reset: a fresh
 // world drops the old world's tweens).
 // As in DOTween's safe mode, a tween whose target was destroyed, or whose getter or setter throws, is killed silently.
@@ -169,6 +169,8 @@ namespace DG.Tweening
     {
         public static T Pause<T>(this T t) where T : Tween { t.playing = false; return t; }
         public static T Play<T>(this T t) where T : Tween { t.playing = true; return t; }
+        /// <summary>Goes back to the start value and pauses.</summary>
+        public static void Rewind(this Tween t) { if (t.active && t.started) t.Goto(0); t.playing = false; }
 
         /// <summary>Stops the tween for good; with complete, one with finite loops first goes to its end (OnUpdate and OnComplete are called).</summary>
         public static void Kill(this Tween t, bool complete = false)
