@@ -181,9 +181,9 @@ public class DressUpView : BaseView
         switch (DressType)
         {
             case 1:
-                // A tap on the item already chosen does nothing; currSelectDress is set before the
-                // buy, so a failed ad still counts it as chosen.
-                if (currSelectDress != null && currSelectDress.key == config.key)
+                // A tap on the item already chosen does nothing once it is owned; currSelectDress is
+                // set before the buy, so an item whose ad failed can be tapped again.
+                if (currSelectDress != null && currSelectDress.key == config.key && UserData.Single.CheckIsOwn(config.key))
                 {
                     return;
                 }
@@ -264,7 +264,7 @@ public class DressUpView : BaseView
 
                 break;
             case 2:
-                if (currSelectDecoration != null && currSelectDecoration.key == config.key)
+                if (currSelectDecoration != null && currSelectDecoration.key == config.key && UserData.Single.CheckIsOwn(config.key))
                 {
                     return;
                 }

@@ -149,7 +149,7 @@ public class DressUpTests
     }
 
     [Fact]
-    public void AVideoItemIsOwnedOnlyAfterTheVideoPlays()
+    public void AVideoItemIsOwnedOnlyAfterTheVideoPlaysAndAFailedOneCanBeTappedAgain()
     {
         TestGame.Start();
         TestGame.Click("HomeView/DressButton");
@@ -159,9 +159,23 @@ public class DressUpTests
         Assert.True(TestGame.Shown("MessageBox"));
 
         Engine.Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        ClickItem(2);
+        Assert.True(UserData.Single.CheckIsOwn("cloth_03"));
         ClickItem(4);
         Assert.True(UserData.Single.CheckIsOwn("cloth_05"));
         Assert.Equal(5, UserData.Single.GetEquipDressIndex(UserData.DressType.cloth));
+
+        TestGame.Click("DressUpView/DressNode/Close");
+        Assert.True(TestGame.Until(() => UIManager.IsActiveWindow<HomeView>()));
+        TestGame.Click("HomeView/DecorationButton");
+        TestGame.Click("DressUpView/DressNode/DressTypeScrollView/Viewport/Content/sofa");
+        Engine.Reachability = NetworkReachability.NotReachable;
+        ClickItem(2);
+        Assert.False(UserData.Single.CheckIsOwn("sofa_03"));
+        Engine.Reachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+        ClickItem(2);
+        Assert.True(UserData.Single.CheckIsOwn("sofa_03"));
+        Assert.Equal("sofa_03", Room("sofa"));
     }
 
     [Fact]
