@@ -256,11 +256,11 @@ public class HomeView : BaseView
 
     private void OnSetting(GameObject g)
     {
-        // Toggles the settings panel, but gold and guide are hidden on both open and close through
-        // this button; only OnCloseSetting shows them again.
-        MsgHandle.Instance.Dispatcher(Define.Msg.SHOW_OR_SHIDE_GOLD, false);
+        // Toggles the settings panel; gold and guide are hidden while it is open and shown again
+        // when this button closes it.
+        MsgHandle.Instance.Dispatcher(Define.Msg.SHOW_OR_SHIDE_GOLD, settingCon.gameObject.activeSelf);
         settingCon.gameObject.SetActive(!settingCon.gameObject.activeSelf);
-        MsgHandle.Instance.Dispatcher(Define.Msg.GUIDE_SHOW, false);
+        MsgHandle.Instance.Dispatcher(Define.Msg.GUIDE_SHOW, !settingCon.gameObject.activeSelf);
     }
 
     private void OnCloseSetting(GameObject g)

@@ -41,6 +41,11 @@ public class StartTests
 
         TestGame.Click("HomeView/SettingCon/Close");
         Assert.False(TestGame.Shown("HomeView/SettingCon"));
+        TestGame.Click("HomeView/LeftUp/Setting");
+        Assert.False(TestGame.Shown("GoldView/con"));
+        TestGame.Click("HomeView/LeftUp/Setting");
+        Assert.False(TestGame.Shown("HomeView/SettingCon"));
+        Assert.True(TestGame.Shown("GoldView/con"));
 
         TestGame.Restart();
         Assert.True(Tog("HomeView/SettingCon/Up/Voice").isOn);
