@@ -89,8 +89,6 @@ public class StoriesView : BaseView
             adsItem.GetComponent<RectTransform>().sizeDelta = new Vector2(adsItemSize.x * scale, adsItemSize.y * scale);
         }
 
-        MsgHandle.Instance.Dispatcher<bool>(Define.Msg.GUIDE_SHOW, false);
-
         MsgHandle.Instance.Add(Define.Msg.On_PAI_SUCCESS, OnPAISuccess);
 
         #region UI绘制
@@ -104,8 +102,8 @@ public class StoriesView : BaseView
     }
 
     /// <summary>
-    /// Undoes what Init hid (home animation, gold bar). The purchase listener added in Awake stays,
-    /// as the view is kept for the next open.
+    /// Undoes what Init hid (home animation, gold bar, guide). The purchase listener added in Awake
+    /// stays, as the view is kept for the next open.
     /// </summary>
     public void OnClose(GameObject g)
     {
@@ -201,6 +199,7 @@ public class StoriesView : BaseView
 
         UIManager.GetWindow<HomeView>().OnPlayAni(false);
 		MsgHandle.Instance.Dispatcher<bool>(Define.Msg.SHOW_OR_SHIDE_GOLD, false);
+		MsgHandle.Instance.Dispatcher<bool>(Define.Msg.GUIDE_SHOW, false);
     }
 
     void OnCreate(int id, Transform trs, int index)

@@ -169,12 +169,16 @@ public class StoriesTests
     }
 
     [Fact]
-    public void RestoreInTheReopenedStoriesHidesItsButton()
+    public void TheReopenedStoriesHidesTheGuideAndARestoreInItHidesItsButton()
     {
         TestGame.Start();
+        UserData.Single.gold = 200;
+        TestGame.Restart();
         TestGame.Click("HomeView/Plot");
         TestGame.Click("StoriesView/Con/CloseBtn");
+        Assert.True(TestGame.Shown("GuidView/Image"));
         TestGame.Click("HomeView/Plot");
+        Assert.False(TestGame.Shown("GuidView/Image"));
         WJUtils.storeOwned.Add("st20200318stgnoads");
         TestGame.Click("StoriesView/Con/ReStore");
         Assert.True(UserData.Single.isNoADS);
