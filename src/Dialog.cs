@@ -25,15 +25,15 @@ public class DialogBox : MonoBehaviour
     {
         transform.Find("Text").GetComponent<Text>().text = message;
 
-        // A button is shown only for a callback that was given. With neither callback, the box has
-        // no button that closes it.
-        if(onOk != null)
+        // A button is shown only for a callback that was given. With neither callback, the ok
+        // button is shown and only closes the box.
+        if(onOk != null || onCancle == null)
         {
             Transform ok = transform.Find("btns/sure");
             ok.gameObject.SetActive(true);
             EventHandle.RegistEvent<EventHandle.Click>(ok, (GameObject g) =>
             {
-                onOk();
+                if(onOk != null) onOk();
                 // The box is destroyed after the callback has run.
                 Destroy(gameObject);
             });

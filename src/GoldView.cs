@@ -73,8 +73,8 @@ public class GoldView : MonoBehaviour
 
     void ShowEffect(RectTransform sources, int gold, UserData.CoinChange type)
     {
-        // sources has a default of null but is dereferenced here, so callers must pass a source
-        // rect.
+        // Without a source rect the coins start from the coin template's own place and size.
+        if (sources == null) sources = goldItem;
         StartCoroutine(GoldFly(sources.sizeDelta, sources.position, gold, type));
     }
 

@@ -85,6 +85,20 @@ public class OwnClassesTests
     }
 
     [Fact]
+    public void ADialogWithOnlyAMessageClosesFromOkAndCoinsWithoutASourceAreAdded()
+    {
+        TestGame.Start();
+        DialogBox.Create("message");
+        TestGame.Run(0.1f);
+        TestGame.Click("DialogBox/btns/sure");
+        Assert.False(TestGame.Shown("DialogBox"));
+
+        GoldView.AddGold(50);
+        Assert.True(TestGame.Until(() => UserData.Single.gold == 50));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void GetStringGivesTheTextOfAKnownIdAndEmptyForAMissingOne()
     {
         TestGame.Start();
