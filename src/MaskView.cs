@@ -40,13 +40,12 @@ public class MaskView : MonoBehaviour
         {
             callBack();
         }
-        // The fade-out lasts 0.3 s but divides by 0.5, so it starts near 0.6 alpha and not at
-        // full.
+        // The fade-out lasts 0.3 s and starts from full alpha.
         time = 0.3f;
         while (time >= 0)
         {
             time -= Time.deltaTime;
-            img.color = new Color(1, 1, 1, time / 0.5f);
+            img.color = new Color(1, 1, 1, time / 0.3f);
             yield return null;
         }
 

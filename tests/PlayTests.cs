@@ -119,6 +119,10 @@ public class PlayTests
         UserData.Single.currLevel = UserData.Single.maxUnlockLevel = 1006;
         StartLevel();
         Assert.True(TestGame.Until(() => TestGame.Shown("MaskView")), "zoom, then the mask");
+        var mask = Host.Find("MaskView").GetComponentInChildren<Image>();
+        float last = 0;
+        Assert.True(TestGame.Until(() => { bool falling = mask.color.a < last; last = mask.color.a; return falling; }), "the mask fades out");
+        Assert.True(mask.color.a > 0.8f, "the fade-out starts from full cover");
         Assert.Empty(Engine.Exceptions);
     }
 
