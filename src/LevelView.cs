@@ -61,7 +61,6 @@ public class LevelView : BaseView
             item.GetComponent<RectTransform>().sizeDelta = new Vector2(itemSize.x * wScale, itemSize.y * wScale);
         }
 
-        MsgHandle.Instance.Dispatcher(Define.Msg.GUIDE_SHOW, false);
         llg.onCreateCellCall = OnCreate;
         llg.onRefreshCellCall = Refresh;
     }
@@ -93,6 +92,7 @@ public class LevelView : BaseView
         llg.Reset();
         UIManager.GetWindow<HomeView>().OnPlayAni(false);
         MsgHandle.Instance.Dispatcher(Define.Msg.SHOW_OR_SHIDE_GOLD, false);
+        MsgHandle.Instance.Dispatcher(Define.Msg.GUIDE_SHOW, false);
     }
 
     private void OnCreate(int id, Transform trs, int index)

@@ -169,7 +169,7 @@ public class StoriesTests
     }
 
     [Fact]
-    public void TheReopenedStoriesHidesTheGuideAndARestoreInItHidesItsButton()
+    public void TheReopenedStoriesAndLevelPickerHideTheGuideAndARestoreInStoriesHidesItsButton()
     {
         TestGame.Start();
         UserData.Single.gold = 200;
@@ -179,6 +179,13 @@ public class StoriesTests
         Assert.True(TestGame.Shown("GuidView/Image"));
         TestGame.Click("HomeView/Plot");
         Assert.False(TestGame.Shown("GuidView/Image"));
+        TestGame.Click("StoriesView/Con/CloseBtn");
+        TestGame.Click("HomeView/Level");
+        TestGame.Click("LevelView/Con/CloseBtn");
+        TestGame.Click("HomeView/Level");
+        Assert.False(TestGame.Shown("GuidView/Image"));
+        TestGame.Click("LevelView/Con/CloseBtn");
+        TestGame.Click("HomeView/Plot");
         WJUtils.storeOwned.Add("st20200318stgnoads");
         TestGame.Click("StoriesView/Con/ReStore");
         Assert.True(UserData.Single.isNoADS);
