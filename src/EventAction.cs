@@ -41,8 +41,8 @@ public class EventAction : MonoBehaviour
 
     public void Mark()
     {
-        imgMarkIndex = imgIndex - 1;
-        trsMarkIndex = trsIndex - 1;
+        imgMarkIndex = (imgIndex == 0 && isImgLoop ? imgList.Count : imgIndex) - 1;
+        trsMarkIndex = (trsIndex == 0 && isTrsLoop ? trsList.Count : trsIndex) - 1;
     }
 
     public void ResetToMark()

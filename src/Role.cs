@@ -145,6 +145,11 @@ public class Role : MonoBehaviour
             ani.SetLayerWeight(aniDefaultLayer, 1);
         }
         ea = trs.GetComponent<EventAction>();
+        ParticleSystem ps = trs.GetComponent<ParticleSystem>();
+        if (null != ps)
+        {
+            initRateOverTime = ps.emission.rateOverTime.constant;
+        }
         if (null == roles)
         {
             roles = new Dictionary<string, Role>();
@@ -369,7 +374,7 @@ public class Role : MonoBehaviour
         // when isActive is true.
         gameObject.SetActive(false);
         curAni = string.Empty;
-        duration = 5;
+        duration = -1;
         actions = null;
         moveDelay = 0;
         speed = Vector2.zero;
@@ -420,9 +425,8 @@ public class Role : MonoBehaviour
         if(null!=ps)
         {
             var emission = ps.emission;
-            // Keeps the current rate for ResetParticle. Only new emission stops, so particles
+            // ResetParticle puts back the rate taken in Awake. Only new emission stops, so particles
             // already alive play out.
-            initRateOverTime = ps.emission.rateOverTime.constant;
             emission.rateOverTime = 0;
         }
     }
@@ -549,6 +553,10 @@ public class Role : MonoBehaviour
                     if (state.IsName(names[i]))
                     { 
                         markItem = new RelifeData(trs.localPosition,trs.localScale,names[i],aniLayer, gameObject.activeSelf);
+                        if (null != ea)
+                        {
+                            ea.Mark();
+                        }
                         return;
                     }
                 }
@@ -574,10 +582,11 @@ public class Role : MonoBehaviour
         {
             trs.localPosition = markItem.pos;    
             trs.localScale = markItem.scale;
-            // A non-empty state is only recorded when an Animator was present. Play restarts that
-            // state from its start.
-            if(string.Empty!=markItem.state&&gameObject.activeSelf)
+            // A non-empty state is only recorded when an Animator was present on an active object,
+            // which is active again before Play restarts that state from its start.
+            if(string.Empty!=markItem.state)
             {
+                gameObject.SetActive(true);
                 ani.SetBool(curAni, false);
                 ani.SetLayerWeight(markItem.layer, 1);
                 

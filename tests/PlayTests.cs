@@ -211,6 +211,41 @@ public class PlayTests
         Assert.Empty(Engine.Exceptions);
     }
 
+    static float Rate()
+    {
+        var stage = GameObject.FindGameObjectWithTag("SceneRoot").transform.GetChild(0);
+        return stage.Find("fx").GetComponent<ParticleSystem>().emission.rateOverTime.constant;
+    }
+
+    [Fact]
+    public void HomeFromTheWinScreenPutsTheRolesBackAsTheyLoaded()
+    {
+        TestGame.Start();
+        StartLevel();
+        WaitChoices(0);
+        // A looping picture just back at its first is marked on its last, and put back there.
+        var prop = GameObject.FindGameObjectWithTag("SceneRoot").transform.GetChild(0).Find("prop").GetComponent<EventAction>();
+        prop.isImgLoop = true;
+        Pick(0, 0);
+        prop.Mark();
+        prop.ResetToMark();
+        Assert.Equal("prop_1", prop.GetComponent<SpriteRenderer>().sprite.name);
+        Pick(1, 1);
+        Assert.True(TestGame.Until(() => TestGame.Shown("ResultCView/Home")), "win screen");
+        TestGame.Click("ResultCView/Home");
+        Assert.Equal(10, Rate());
+
+        // The third options hide the particles twice; put back, they stay shown.
+        StartLevel();
+        Pick(0, 2);
+        Pick(1, 2);
+        Assert.True(TestGame.Until(() => TestGame.Shown("ResultCView/Home")), "win screen");
+        TestGame.Click("ResultCView/Home");
+        TestGame.Run(6);
+        Assert.Equal(10, Rate());
+        Assert.Empty(Engine.Exceptions);
+    }
+
     [Fact]
     public void DecliningOrLettingTheCountdownRunOutGoesHome()
     {
