@@ -101,10 +101,11 @@ public class SpineAttachmentChange : MonoBehaviour
 
         Material material = null;
 
-        // The old dictionary entry is removed before the create methods add a new one, because Add
-        // throws on a duplicate key.
+        // The old material is destroyed and its entry removed before the create methods add a new
+        // one, because Add throws on a duplicate key.
         if (m_slotDict.ContainsKey(slot.Data.Name))
         {
+            Destroy(m_slotDict[slot.Data.Name]);
             m_slotDict.Remove(slot.Data.Name);
         }
 

@@ -181,7 +181,9 @@ public class SpineAttachmentChange2 : MonoBehaviour
                 m_slotDict.TryGetValue(slot.Data.Name, out material);
                 Destroy(material);
                 m_slotDict.Remove(slot.Data.Name);
-                m_AttachmentDict.Remove(new Skin.AttachmentKeyTuple(slot.Data.Index, slot.Data.AttachmentName));
+                var key = m_AttachmentDict.First(e => e.Value == slot.Data.Name).Key;
+                m_AttachmentDict.Remove(key);
+                customSkin.Attachments.Remove(key);
                 slot.SetAttachmentToSetupPose();
                 return;
 
@@ -216,8 +218,9 @@ public class SpineAttachmentChange2 : MonoBehaviour
 
         skeleton.skeleton.SetSlotsToSetupPose();
 
-        // The stored material is destroyed later when the slot is cleared, and the key lets
-        // ChangeSkin carry this attachment over.
+        // The stored material is destroyed when the slot is swapped again or cleared, and the key
+        // lets ChangeSkin carry this attachment over.
+        if (m_slotDict.ContainsKey(slot.Data.Name)) Destroy(m_slotDict[slot.Data.Name]);
         m_slotDict[slot.Data.Name] = newAttachment.GetMaterial();
         m_AttachmentDict[new Skin.AttachmentKeyTuple(slot.Data.Index, attachmentName)] = slot.Data.Name;
     }

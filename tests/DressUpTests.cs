@@ -89,6 +89,33 @@ public class DressUpTests
     }
 
     [Fact]
+    public void ASwappedPartsOldMaterialIsDestroyedAndClearingItBringsBackTheSetupLook()
+    {
+        TestGame.Start();
+        UserData.Single.gold = 300;
+        var skeleton = SpineAttachmentChange2.ins.GetComponent<SkeletonAnimator>();
+        var body = skeleton.skeleton.FindSlot("body01");
+        var old = body.Attachment.GetMaterial();
+        TestGame.Click("HomeView/DressButton");
+        ClickItem(1);
+        Assert.Equal("cloth02_body01", Worn("body01"));
+        Assert.True(old == null);
+
+        SpineAttachmentChange2.ins.ChangeTexture("body01", null);
+        Assert.Same(skeleton.SkeletonDataAsset.atlasAssets[0].materials[0], body.Attachment.GetMaterial());
+
+        // The other swapper, on the same model.
+        var change = new GameObject("change").AddComponent<SpineAttachmentChange>();
+        var hair = Resources.Load<Texture2D>("clothes/hair/cloth02_hair");
+        change.ChangeTexture(skeleton.Skeleton, skeleton.GetComponent<MeshRenderer>(), "hair", hair);
+        old = skeleton.skeleton.FindSlot("hair").Attachment.GetMaterial();
+        change.ChangeTexture(skeleton.Skeleton, skeleton.GetComponent<MeshRenderer>(), "hair", hair);
+        TestGame.Run(0.1f);
+        Assert.True(old == null);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
     public void DecorationsChangeTheRoomAndClosingSavesEachType()
     {
         TestGame.Start();
