@@ -15,6 +15,7 @@ public class DecorationChange : MonoBehaviour
     Dictionary<string, SpriteRenderer> DecorationRendererDic = new Dictionary<string, SpriteRenderer>();
 
     Coroutine coroutine;
+    Material coroutineMaterial;
     void Start()
     {
         MiniFramework.MsgHandle.Instance.Add<int, string>(Define.Msg.CHANGE_DECORATION, ChangeDecorationBySelect);
@@ -117,8 +118,8 @@ public class DecorationChange : MonoBehaviour
                 if (UserData.Single.unLockDress.ContainsKey(itemNames))
                 {
                     // A single coroutine slot, so starting a new reveal stops the one still
-                    // running.
-                    if (null != coroutine) StopCoroutine(coroutine);
+                    // running and shows its item whole.
+                    if (null != coroutine) { StopCoroutine(coroutine); coroutineMaterial.SetFloat("_Value", 1); }
 
                     tem.material.SetFloat("_Value", 0);
                     var old = Resources.Load<Sprite>(oldDic[tem.name]);
@@ -130,6 +131,7 @@ public class DecorationChange : MonoBehaviour
                     // The effect starts at the bottom edge of the sprite, scaled to one fifth of
                     // its width.
                     GameObject go = Utils.PlayEffect("Particles/da", tem.bounds.center - Vector3.up * size.y * 0.5f, Vector3.one * size.x / 5, 3);
+                    coroutineMaterial = tem.material;
                     coroutine = StartCoroutine(Up(go.transform, size.y, tem.material));
                     UserData.Single.unLockDress.Remove(itemNames);
                 }
