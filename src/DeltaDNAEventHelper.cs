@@ -128,6 +128,9 @@ public class DeltaDNAEventHelper : MonoBehaviour
     /// </summary>
     public static void TrackAdjustAttributionEvent(string network, string adGroup, string campaign, string creative, string trackerName, string trackerToken)
     {
+        if(!IsDDNAEnabled() || Instance == null) {
+            return;
+        }
         Dictionary<string, object> paramList = new Dictionary<string, object>();
         paramList.Add("acquisitionChannel", network);
         paramList.Add("adjAttrNetwork", network);

@@ -69,7 +69,7 @@ public class RemoteConfig
         Debug.Log("RemoteConfig Unity - Get Remote Config Float Value + " + key);
         string value = GetRemoteConfigValue(key);
         if (value == null) return 0f;
-        return float.Parse(value);
+        return float.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
     }
 
     public static string GetRemoteConfigFacebookExperimentGroup()

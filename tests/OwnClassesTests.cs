@@ -107,6 +107,17 @@ public class OwnClassesTests
     }
 
     [Fact]
+    public void RemoteConfigReadsADecimalWithAPointWhateverTheDevicesLocale()
+    {
+        TestGame.Start();
+        PlayerPrefs.SetString("rmtcfg_interstitial_delay", "1.5");
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try { Assert.Equal(1.5f, RemoteConfig.GetRemoteConfigFloatValue("interstitial_delay")); }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+    }
+
+    [Fact]
     public void TemplatesFindByWholeKeyAndListByKeyPrefix()
     {
         Assert.Equal("hair_04", ItemTemplate.Tem("hair_04").key);

@@ -85,7 +85,7 @@ public class StartTests
         TestGame.Click("HomeView/LeftUp/Share");
         var path = Common.GetShareIconPath();
         Assert.True(File.Exists(path));
-        Assert.True(TestGame.Reported("SharePhoto " + path + " \"" + Common.GetString("10025") + "\""));
+        Assert.True(TestGame.Reported("SharePhoto " + path + " \"" + Common.GetString("10025") + "\" market://details?id=com.example.savethegirl.cn"));
         File.WriteAllBytes(path, new byte[] { 1 });
         TestGame.Click("HomeView/LeftUp/Share");
         Assert.Single(File.ReadAllBytes(path));

@@ -233,4 +233,14 @@ public class StoreTests
             "[RenveVanHelper] level 1002 iap 2, 1, 1, 1" })
             Assert.True(TestGame.Reported(line), line);
     }
+
+    [Fact]
+    public void OnAChannelWithoutDeltaDnaAnAdjustAttributionIsDropped()
+    {
+        TestGame.Start(setup: () => Engine.Settings["channel"] = "AMAZON");
+        DeltaDNAEventHelper.TrackAdjustAttributionEvent("Organic", "", "", "", "", "");
+        TestGame.Run(0.1f);
+        Assert.False(TestGame.Reported("[DeltaDNA]"));
+        Assert.Empty(Engine.Exceptions);
+    }
 }
