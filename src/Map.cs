@@ -62,13 +62,14 @@ public class Map : MonoBehaviour
 
             // The level data goes through CheckAndLoadRes first, and the scene is built only when
             // that reports success.
+            var jd = tempJd;
             CheckAndLoadRes(tempLevel, (bool succ) =>
             {
                 if (succ)
                 {
                     LoadResour(tempLevel, isPlayLogic, (Transform t) =>
                    {
-                       Transform trans = Instanse(t.gameObject, tempJd, tempLevel, isPlayLogic);
+                       Transform trans = Instanse(t.gameObject, jd, tempLevel, isPlayLogic);
                        if (callback != null) { callback(trans); }
                    });
 
@@ -246,7 +247,7 @@ public class Map : MonoBehaviour
         // Frees main levels 1006 and up that lie outside the current level plus or minus the
         // reserve window. For level 1010 with a reserve of 2, levels outside 1008 to 1012 are
         // freed.
-        for (int i = 1006; i < (UserData.Single.maxLevelCnt + 1000); i++)
+        for (int i = 1006; i <= (UserData.Single.maxLevelCnt + 1000); i++)
         {
             if (i < (_currLevel - preLevel) || i > _currLevel + preLevel)
             {

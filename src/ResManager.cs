@@ -73,7 +73,7 @@ public class ResManager : MonoBehaviour
     public static void LoadRes(int id, bool CheakLoadNext, System.Action<int, AssetBundle> SuccessCall = null, System.Action<float> LoadingCall = null, System.Action<FailedType> FailedCall = null)
     {
         string intName = id.ToString();
-        foreach (var item in Inst.ServerloadList)
+        foreach (var item in Inst != null ? Inst.ServerloadList : new List<ResItem>())
         {
             if (item.name == intName)
             {
@@ -154,7 +154,7 @@ public class ResManager : MonoBehaviour
             {
                 FailedCall(FailedType.LoadFailed);
             }
-            Inst.WaitLoadList.Add(itemLoad);
+            if (Inst != null) Inst.WaitLoadList.Add(itemLoad);
             return;
         }
         if (MT_LoadStart != null)
@@ -239,7 +239,7 @@ public class ResManager : MonoBehaviour
 
     static void LoadLocalRes(ResItem item)
     {
-        if (Inst.loadResList.ContainsKey(item.name))
+        if (Inst != null && Inst.loadResList.ContainsKey(item.name))
         {
             if (item.SuccessCall.Count > 0)
             {
@@ -334,9 +334,9 @@ public class ResManager : MonoBehaviour
                 if (item.SuccessCall.Count > 0)
                 {
                     var pfb = AssetBundle.LoadFromMemory(unityWeb.downloadHandler.data);
-                    foreach (var a in item.SuccessCall)
+                    for (int i = 0; i < item.SuccessCall.Count; i++)
                     {
-                        a(int.Parse(item.name), pfb);
+                        item.SuccessCall[i](int.Parse(item.name), pfb);
                     }
                     pfb.Unload(false);
                 }

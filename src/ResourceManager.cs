@@ -45,6 +45,7 @@ public class ResourceManager : MonoBehaviour
                 }
             }
             isVersionCheckOk = true;
+            LoadNextRes();
         }));
     }
 
@@ -62,11 +63,11 @@ public class ResourceManager : MonoBehaviour
         }
         if (null == succCall)
         {
-            Ins.LoadResAsy(path, null, true, proCall, failCall);
+            Ins.LoadResAsy(path, null, checkMd5, proCall, failCall);
         }
         else
         {
-            Ins.LoadResAsy(path, (r) => { succCall(r == null ? null : r as T); }, true, proCall, failCall);
+            Ins.LoadResAsy(path, (r) => { succCall(r == null ? null : r as T); }, checkMd5, proCall, failCall);
         }
     }
 
@@ -97,7 +98,7 @@ public class ResourceManager : MonoBehaviour
 
         if (isLoadine)
         {
-            ServerloadList.Enqueue(new ResLoad(path, call, proCall, failCall));
+            ServerloadList.Enqueue(new ResLoad(path, call, checkMd5, proCall, failCall));
         }
         else
         {
@@ -128,7 +129,7 @@ public class ResourceManager : MonoBehaviour
                     if (loadedAssetBundle.TryGetValue(relativePath, out tempAb))
                     {
                         tempAb.Unload(true);
-                        loadedAssetBundle[relativePath] = null;
+                        loadedAssetBundle.Remove(relativePath);
                     }
                 }
 
@@ -173,6 +174,7 @@ public class ResourceManager : MonoBehaviour
             Debug.Log("=============load error==============" + uwr.error);
             isLoadine = false;
             uwr.Dispose();
+            LoadNextRes();
             yield break;
         }
         else
@@ -218,7 +220,7 @@ public class ResourceManager : MonoBehaviour
         if (ServerloadList.Count > 0)
         {
             ResLoad resLoad = ServerloadList.Dequeue();
-            LoadResAsy(resLoad.path, resLoad.call, true, resLoad.proCall, resLoad.failCall);
+            LoadResAsy(resLoad.path, resLoad.call, resLoad.checkMd5, resLoad.proCall, resLoad.failCall);
         }
     }
 
@@ -226,12 +228,14 @@ public class ResourceManager : MonoBehaviour
     {
         public string path = string.Empty;
         public UnityAction<UnityEngine.Object> call;
+        public bool checkMd5;
         public UnityAction<float> proCall;
         public UnityAction<string> failCall;
-        public ResLoad(string path, UnityAction<UnityEngine.Object> call, UnityAction<float> proCall, UnityAction<string> failCall)
+        public ResLoad(string path, UnityAction<UnityEngine.Object> call, bool checkMd5, UnityAction<float> proCall, UnityAction<string> failCall)
         {
             this.path = path;
             this.call = call;
+            this.checkMd5 = checkMd5;
             this.proCall = proCall;
             this.failCall = failCall;
         }

@@ -1,6 +1,10 @@
 using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
 using MiniFramework;
@@ -15,6 +19,7 @@ public class ServerTests : IDisposable
 {
     readonly string stages = Path.Combine(Path.GetTempPath(), "server-test-" + Guid.NewGuid().ToString("N"));
     readonly GameServer server;
+    HttpListener files;
 
     public ServerTests()
     {
@@ -24,7 +29,7 @@ public class ServerTests : IDisposable
         server.Start();
     }
 
-    public void Dispose() { server.Stop(); Directory.Delete(stages, true); }
+    public void Dispose() { server.Stop(); files?.Close(); Directory.Delete(stages, true); }
 
     string Stage(int id) { return Path.Combine(stages, "stage" + id + ".prefab"); }
     void CopyStage(int id) { File.Copy(Path.Combine(TestGame.Repo, "src", "Resources", "Room", "stage" + id + ".prefab"), Stage(id)); }
@@ -213,6 +218,91 @@ public class ServerTests : IDisposable
         Assert.True(Until(() => kept.All(Kept)));
         Settle();
         Assert.Equal(kept, new[] { 1006, 1007, 1008 }.Where(Kept).ToArray());
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    // A level load before ResManager is made (here before the first frame), with the level's config kept and
+    // then its file too, fails and the game starts as usual.
+    [Fact]
+    public void ALevelLoadBeforeTheDownloaderIsMadeFailsWithoutACrash()
+    {
+        Action early = () => ResManager.LoadBuiltInLevel(1004);
+        Start();
+        Restart(early);
+        StartLevel(1006);
+        Assert.True(Until(() => Kept(1006)));
+        Restart(early);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void ARoomAskedForWhileAnotherDownloadsIsBuiltWithItsOwnLevelData()
+    {
+        CopyStage(1007);
+        Start();
+        StartLevel(1001);
+        Assert.True(Until(() => Playing(1001)));
+        string first = null;
+        Map.Ins.LoadRoom(1006, false, t => first = ActionMap.Ins.actionDic[2].n);
+        Map.Ins.LoadRoom(1007, false);
+        Assert.True(Until(() => first != null));
+        Assert.Equal("Action", first);   // level 1006 opens with an action, 1007 with a choice
+        Assert.True(Until(() => Playing(1007)));
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    /// <summary>Serves each file by its name (404 for any other) and counts the names asked for; gives the address.</summary>
+    string ServeFiles(Dictionary<string, byte[]> served, ConcurrentDictionary<string, int> gets)
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        var url = "http://127.0.0.1:" + ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        files = new HttpListener();
+        files.Prefixes.Add(url + "/");
+        files.Start();
+        new System.Threading.Thread(() =>
+        {
+            try
+            {
+                for (var c = files.GetContext(); ; c = files.GetContext())
+                {
+                    var name = Path.GetFileName(c.Request.Url.AbsolutePath);
+                    gets.AddOrUpdate(name, 1, (_, n) => n + 1);
+                    if (served.TryGetValue(name, out var bytes)) c.Response.OutputStream.Write(bytes);
+                    else c.Response.StatusCode = 404;
+                    c.Response.Close();
+                }
+            }
+            catch (Exception) { }
+        }) { IsBackground = true }.Start();
+        return url;
+    }
+
+    // ResourceManager: resources fetched by path from the server's platform folder, checked against its files.txt.
+    [Fact]
+    public void ResourcesAskedForDuringTheVersionListOrAFailedDownloadLoadAndAnOldOrUncheckedCopyIsDownloadedAgain()
+    {
+        var a = Encoding.UTF8.GetBytes("{\"a\":" + File.ReadAllText(Stage(1006)) + "}");
+        var gets = new ConcurrentDictionary<string, int>();
+        var url = ServeFiles(new Dictionary<string, byte[]> {
+            ["files.txt"] = Encoding.UTF8.GetBytes("/resources/a|" + Convert.ToHexStringLower(MD5.HashData(a)) + "\n"), ["a"] = a }, gets);
+        Start();
+        ResourceManager.Init(url);
+        string failed = null;
+        var got = new List<GameObject>();
+        ResourceManager.LoadResAsync<GameObject>("b", failCall: e => failed = e);
+        ResourceManager.LoadResAsync<GameObject>("A", r => got.Add(r));
+        Assert.True(TestGame.Until(() => got.Count == 1));
+        Assert.NotNull(failed);
+
+        // The kept copy is an older one: it is downloaded again, and the unchecked load queued meanwhile too.
+        File.WriteAllText(Path.Combine(TestGame.Data, "resources", "a"), "{}");
+        ResourceManager.LoadResAsync<GameObject>("a", r => got.Add(r));
+        ResourceManager.LoadResAsync<GameObject>("a", r => got.Add(r), false);
+        Assert.True(TestGame.Until(() => got.Count == 3));
+        Assert.Equal(3, gets["a"]);
+        Assert.DoesNotContain(null, got);
         Assert.Empty(Engine.Exceptions);
     }
 }
