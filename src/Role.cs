@@ -539,6 +539,10 @@ public class Role : MonoBehaviour
     /// </summary>
     public void Mark()
     {
+        if (null != ea)
+        {
+            ea.Mark();
+        }
         // Only animator states listed for this id in stateNameDic can be restored. Otherwise the
         // state is recorded as empty and only the transform and active flag come back.
         if(null!=ani&&gameObject.activeSelf)
@@ -553,10 +557,6 @@ public class Role : MonoBehaviour
                     if (state.IsName(names[i]))
                     { 
                         markItem = new RelifeData(trs.localPosition,trs.localScale,names[i],aniLayer, gameObject.activeSelf);
-                        if (null != ea)
-                        {
-                            ea.Mark();
-                        }
                         return;
                     }
                 }
@@ -567,10 +567,6 @@ public class Role : MonoBehaviour
             }
         }
         markItem = new RelifeData(trs.localPosition, trs.localScale,string.Empty, aniLayer, gameObject.activeSelf);
-        if (null != ea)
-        {
-            ea.Mark();
-        }
     }
 
     /// <summary>
