@@ -241,7 +241,6 @@ public class Map : MonoBehaviour
     /// </summary>
     private void RreeAssetBundle(int currLevel)
     {
-        int _currLevel = currLevel;
         int preLevel = WebApi.GetMinStageReserver();
 
         // Frees main levels 1006 and up that lie outside the current level plus or minus the
@@ -249,7 +248,7 @@ public class Map : MonoBehaviour
         // freed.
         for (int i = 1006; i <= (UserData.Single.maxLevelCnt + 1000); i++)
         {
-            if (i < (_currLevel - preLevel) || i > _currLevel + preLevel)
+            if (i < (currLevel - preLevel) || i > currLevel + preLevel)
             {
                 ResManager.FreeLoadRes(i);
             }
@@ -258,7 +257,7 @@ public class Map : MonoBehaviour
         // Branch levels 2001 to 2012 go through the same window test.
         for (int i = 2001; i <= 2012; i++)
         {
-            if (i < (_currLevel - preLevel) || i > _currLevel + preLevel)
+            if (i < (currLevel - preLevel) || i > currLevel + preLevel)
             {
                 ResManager.FreeLoadRes(i);
             }
