@@ -98,7 +98,7 @@ namespace MiniFramework
         public static BaseView OpenWindow(string viewName, int siblingIndex = -1, params object[] args)
         {
             // Instantiate appends "(Clone)", so it is stripped to compare against the prefab name.
-            BaseView v = viewList.Find(o => o.name.Replace("(Clone)", string.Empty) == viewName) as BaseView;
+            BaseView v = viewList.Find(o => o.name.Replace("(Clone)", string.Empty) == viewName);
             //窗口已存在
             if (v && !v.closeIsDestroy)
             {
@@ -114,7 +114,7 @@ namespace MiniFramework
                     MonoBehaviour.print(string.Format("can't find the asset [{0}]", "UI/Prefab/" + viewName));
                     return null;
                 }
-                GameObject uiObj = MonoBehaviour.Instantiate(res, UiRoot) as GameObject;
+                GameObject uiObj = MonoBehaviour.Instantiate(res, UiRoot);
                 if (siblingIndex >= 0)
                 {
                     uiObj.transform.SetSiblingIndex(siblingIndex);
@@ -143,7 +143,7 @@ namespace MiniFramework
 
         public static void CloseWindow(string viewName)
         {
-            BaseView v = viewList.Find(o => o.name.Replace("(Clone)", string.Empty) == viewName) as BaseView;
+            BaseView v = viewList.Find(o => o.name.Replace("(Clone)", string.Empty) == viewName);
             if (v)
             {
                 if (v.closeIsDestroy)
