@@ -80,13 +80,13 @@ namespace MiniFramework
                 subJd = jd["enties"];
                 EntityLogic entityLogic = null;
                 {
-                    string list;
+                    string typeName;
                     for (var i = 0; i < subJd.Count; i++)
                     {
                         subInnerJd = subJd[i];
-                        list = Def.EntityMapping[(int)subInnerJd["t"]];
+                        typeName = Def.EntityMapping[(int)subInnerJd["t"]];
                         entityLogic = JsonUtility.FromJson(subInnerJd.ToJson(),
-                            System.Type.GetType(list == "None" ? "MiniFramework.EntityLogic" : list)) as EntityLogic;
+                            System.Type.GetType(typeName == "None" ? "MiniFramework.EntityLogic" : typeName)) as EntityLogic;
                         if (null != createEntityCallFun)
                         {
                             createEntityCallFun(entityLogic);
@@ -195,8 +195,8 @@ namespace MiniFramework
                     else if (el.t == EntityTag.SelectAction)
                     {
                         MsgHandle.Instance.Dispatcher(Define.Msg.Speed, false);
-                        string[] arr = (el as SelectAction).icons.Split('#');
-                        MsgHandle.Instance.Dispatcher(Define.Msg.SHOW_ACTION, arr);
+                        string[] icons = (el as SelectAction).icons.Split('#');
+                        MsgHandle.Instance.Dispatcher(Define.Msg.SHOW_ACTION, icons);
                         Ins.currSelectAction = el;
                         Ins.selectskeys = keys;
                         Ins.EndRecord();
@@ -224,11 +224,11 @@ namespace MiniFramework
         {
             if (isRecord && !relifeDic.ContainsKey(ra.k))
             {
-                Role temp = null;
-                if (Role.TryGet(ra, out temp))
+                Role role = null;
+                if (Role.TryGet(ra, out role))
                 {
-                    temp.Mark();
-                    relifeDic.Add(ra.k, temp);
+                    role.Mark();
+                    relifeDic.Add(ra.k, role);
                 }
             }
         }
