@@ -195,22 +195,22 @@ namespace MiniFramework
 
             if (_myCamera.orthographic)
             {
-                Vector3 vectorA = _myCamera.WorldToViewportPoint(_cd.miP);
-                Vector3 vectorAB = _myCamera.WorldToViewportPoint(_cd.maP);
-                _myCamera.orthographicSize *= vectorAB.x - vectorA.x;
+                Vector3 viewMin = _myCamera.WorldToViewportPoint(_cd.miP);
+                Vector3 viewMax = _myCamera.WorldToViewportPoint(_cd.maP);
+                _myCamera.orthographicSize *= viewMax.x - viewMin.x;
             }
             else
             {
                 Vector3 toward;
                 float fieldRad = _myCamera.fieldOfView * 0.5f * Mathf.Deg2Rad;
-                float a = _myCamera.aspect;
+                float aspect = _myCamera.aspect;
 
                 float tan = Mathf.Tan(fieldRad);
                 Vector3 localP = this.transform.localPosition;
                 Vector3 to = Vector3.zero;
                 if (_myCamera.aspect < designAspect)
                 {
-                    toward = Vector3.forward + Vector3.right * tan * a;
+                    toward = Vector3.forward + Vector3.right * tan * aspect;
                     to = Utils.GetIntersectWithLineAndPlane(_cd.maP, toward, Vector3.right, Vector3.zero);
                     this.transform.localPosition = new Vector3(localP.x, localP.y + offet, to.z);
                 }
