@@ -164,11 +164,11 @@ namespace MiniFramework
         {
             _myCamera.transform.localPosition = new Vector3(-32.7f, 0, -50);
 
-            float number = 0;
-            var tweener = DOTween.To(() => number, (x) => number = x, 100, 2f).SetEase(Ease.InQuad);
+            float percent = 0;
+            var tweener = DOTween.To(() => percent, (x) => percent = x, 100, 2f).SetEase(Ease.InQuad);
             tweener.OnUpdate(() =>
             {
-                UpdateTween(number);
+                UpdateTween(percent);
             });
             tweener.OnComplete(() =>
             {
@@ -181,9 +181,9 @@ namespace MiniFramework
             _myCamera.DOShakePosition(1f, new Vector3(1.5f, 0, 0), 10, 90f);
         }
 
-        void UpdateTween(float num)
+        void UpdateTween(float percent)
         {
-            _myCamera.orthographicSize = _cd.cv - 6f * num * 0.01f;
+            _myCamera.orthographicSize = _cd.cv - 6f * percent * 0.01f;
         }
 
         public void Adatp()
