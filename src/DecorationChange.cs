@@ -28,26 +28,26 @@ public class DecorationChange : MonoBehaviour
 
     /// <summary>
     /// On a screen wider than the SourceWidth/SourceHight reference, only sofa, light and table
-    /// move out horizontally. Example: reference 0.5 and screen 0.6 give Scale3 1.2, so x = 100
+    /// move out horizontally. Example: reference 0.5 and screen 0.6 give stretch 1.2, so x = 100
     /// becomes 120.
     /// </summary>
     void ResetScale()
     {
-        var Scale1 = SourceWidth / SourceHight;
-        var Scale2 = (float)Screen.width / (float)Screen.height;
-        var Scale3 = Scale2 / Scale1;
+        var sourceAspect = SourceWidth / SourceHight;
+        var screenAspect = (float)Screen.width / (float)Screen.height;
+        var stretch = screenAspect / sourceAspect;
 
-        if (Scale3 > 1)
+        if (stretch > 1)
         {
             // These children must exist or the lookup throws.
-            var tran1 = DecorationRendererDic["sofa"].transform;
-            tran1.localPosition = new Vector3(tran1.localPosition.x * Scale3, tran1.localPosition.y, tran1.localPosition.z);
+            var sofa = DecorationRendererDic["sofa"].transform;
+            sofa.localPosition = new Vector3(sofa.localPosition.x * stretch, sofa.localPosition.y, sofa.localPosition.z);
 
-            var tran2 = DecorationRendererDic["light"].transform;
-            tran2.localPosition = new Vector3(tran2.localPosition.x * Scale3, tran2.localPosition.y, tran2.localPosition.z);
+            var light = DecorationRendererDic["light"].transform;
+            light.localPosition = new Vector3(light.localPosition.x * stretch, light.localPosition.y, light.localPosition.z);
 
-            var tran3 = DecorationRendererDic["table"].transform;
-            tran3.localPosition = new Vector3(tran3.localPosition.x * Scale3, tran3.localPosition.y, tran3.localPosition.z);
+            var table = DecorationRendererDic["table"].transform;
+            table.localPosition = new Vector3(table.localPosition.x * stretch, table.localPosition.y, table.localPosition.z);
         }
     }
 
