@@ -25,10 +25,10 @@ public partial class StringsTemplate
         // Called first so msData is populated before the scan.
         StringsTemplate.Dic();
         // With no keys the prefix stays empty, so every entry is returned.
-        string warefareKey = string.Empty;
+        string key = string.Empty;
         foreach (var subKey in keys)
         {
-            warefareKey += subKey.ToString() + ":";
+            key += subKey.ToString() + ":";
         }
 
         List<StringsTemplate> list = new List<StringsTemplate>();
@@ -37,7 +37,7 @@ public partial class StringsTemplate
             // Appending ":" to each stored key lets a prefix match only whole key parts: keys
             // ("a") give "a:", which matches "a:b:" but not "ab:".
             var keyStr = item.Key.ToString() + ":";
-            if (keyStr.StartsWith(warefareKey))
+            if (keyStr.StartsWith(key))
             {
                 list.Add(item.Value);
             }
