@@ -255,12 +255,12 @@ public class ResManager : MonoBehaviour
         {
             if (item.SuccessCall.Count > 0)
             {
-                var pfb = AssetBundle.LoadFromFile(GetResPath(item.config.resources[0].md5));
+                var bundle = AssetBundle.LoadFromFile(GetResPath(item.config.resources[0].md5));
                 foreach (var a in item.SuccessCall)
                 {
-                    a(int.Parse(item.name), pfb);
+                    a(int.Parse(item.name), bundle);
                 }
-                pfb.Unload(false);
+                bundle.Unload(false);
             }
             Debug.Log("LoadRes...........................读取本地资源成功:" + item.name);
         }
@@ -333,12 +333,12 @@ public class ResManager : MonoBehaviour
                 Debug.Log("LoadRes...........................设置版本成功！！");
                 if (item.SuccessCall.Count > 0)
                 {
-                    var pfb = AssetBundle.LoadFromMemory(unityWeb.downloadHandler.data);
+                    var bundle = AssetBundle.LoadFromMemory(unityWeb.downloadHandler.data);
                     for (int i = 0; i < item.SuccessCall.Count; i++)
                     {
-                        item.SuccessCall[i](int.Parse(item.name), pfb);
+                        item.SuccessCall[i](int.Parse(item.name), bundle);
                     }
-                    pfb.Unload(false);
+                    bundle.Unload(false);
                 }
                 Debug.Log("LoadRes...........................返回数据成功！！");
                 LoadNextRes();
