@@ -199,10 +199,10 @@ public class AdsManager : MonoBehaviour
         RenveVanHelper.TrackADS(AdsManager.EAdsType.rewardedVideo.ToString(), 
             (int)AdsManager.EActionType.Play, (int)m_RewardVideoType, RenveVanHelper.ADS_FAILED.None);
 
-        Dictionary<string, object> effectType = new Dictionary<string, object>();
-        effectType.Add("level ID", rewardVideoId);
-        effectType.Add("Placement ID", (int)m_RewardVideoType);
-        FacebookEventHelper.TrackEvent("rv_start", effectType);
+        Dictionary<string, object> eventParams = new Dictionary<string, object>();
+        eventParams.Add("level ID", rewardVideoId);
+        eventParams.Add("Placement ID", (int)m_RewardVideoType);
+        FacebookEventHelper.TrackEvent("rv_start", eventParams);
 
         // realtimeSinceStartup ignores timeScale, so the measured ad time is real time.
         rewardAdsStartTime = Time.realtimeSinceStartup;
@@ -222,10 +222,10 @@ public class AdsManager : MonoBehaviour
                 (int)AdsManager.EActionType.Finish, (int)m_RewardVideoType, RenveVanHelper.ADS_FAILED.None);
             UserData.Single.watchReward++;
 
-            Dictionary<string, object> effectType = new Dictionary<string, object>();
-            effectType.Add("level ID", rewardVideoId);
-            effectType.Add("Placement ID", (int)m_RewardVideoType);
-            FacebookEventHelper.TrackEvent("rv_complete", effectType);
+            Dictionary<string, object> eventParams = new Dictionary<string, object>();
+            eventParams.Add("level ID", rewardVideoId);
+            eventParams.Add("Placement ID", (int)m_RewardVideoType);
+            FacebookEventHelper.TrackEvent("rv_complete", eventParams);
         }
         else
         {
@@ -265,10 +265,10 @@ public class AdsManager : MonoBehaviour
                 (int)AdsManager.EActionType.Click, (int)m_RewardVideoType, RenveVanHelper.ADS_FAILED.None);
             UserData.Single.clickReward++;
 
-            Dictionary<string, object> effectType = new Dictionary<string, object>();
-            effectType.Add("level ID", rewardVideoId);
-            effectType.Add("Placement ID", (int)m_RewardVideoType);
-            FacebookEventHelper.TrackEvent("rv_click", effectType);
+            Dictionary<string, object> eventParams = new Dictionary<string, object>();
+            eventParams.Add("level ID", rewardVideoId);
+            eventParams.Add("Placement ID", (int)m_RewardVideoType);
+            FacebookEventHelper.TrackEvent("rv_click", eventParams);
         }
         else if (action == 4)
         {
