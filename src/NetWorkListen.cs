@@ -34,7 +34,7 @@ public class NetWorkListen : MonoBehaviour
         time += Time.unscaledDeltaTime;
         if (time >= CheakGap)
         {
-            time -= 1;
+            time -= CheakGap;
             StartCheak = false;
             WebApi.GetConfig();
         }
