@@ -49,9 +49,9 @@ public class ResourceManager : MonoBehaviour
         }));
     }
 
-    public static void Init(string u)
+    public static void Init(string serverUrl)
     {
-        url = u;
+        url = serverUrl;
         new GameObject("-ResManager-").AddComponent<ResourceManager>();
     }
 
