@@ -106,17 +106,17 @@ public class WebApi : MonoBehaviour
     /// </summary>
     public static string GetPackageName()
     {
-        string[] n = "com.example.savethegirl.cn".Split('.');
-        string rkey = string.Empty;
-        for (int i = 0; i < n.Length; i++)
+        string[] parts = "com.example.savethegirl.cn".Split('.');
+        string packageName = string.Empty;
+        for (int i = 0; i < parts.Length; i++)
         {
             if (i == 0)
             {
-                rkey += n[i];
+                packageName += parts[i];
             }
             else if (i <= 2)
             {
-                rkey += "." + n[i];
+                packageName += "." + parts[i];
             }
             else
             {
@@ -124,7 +124,7 @@ public class WebApi : MonoBehaviour
             }
         }
 
-        return rkey;
+        return packageName;
     }
 
     IEnumerator Post(string url, byte[] data)
