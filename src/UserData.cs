@@ -361,18 +361,18 @@ public class UserData
         {
             var count = RewardsTemplate.Lis().Count;
             RewardsTemplate temp = null;
-            var a = PlayerPrefs.GetInt("skinIndex", 0);
+            var skinIndex = PlayerPrefs.GetInt("skinIndex", 0);
             for (int i = 1; i <= count; i++)
             {
-                a++;
-                if (a > count)
+                skinIndex++;
+                if (skinIndex > count)
                 {
-                    a = 1;
+                    skinIndex = 1;
                 }
-                temp = RewardsTemplate.Tem(a.ToString());
+                temp = RewardsTemplate.Tem(skinIndex.ToString());
                 if (!CheckIsOwn(temp.itemId))
                 {
-                    PlayerPrefs.SetInt("skinIndex", a);
+                    PlayerPrefs.SetInt("skinIndex", skinIndex);
                     return ItemTemplate.Tem(temp.itemId);
                 }
             }
@@ -382,18 +382,18 @@ public class UserData
         {
             var count = RewardsTemplate1134.Lis().Count;
             RewardsTemplate1134 temp = null;
-            var a = PlayerPrefs.GetInt("skinIndex", 0);
+            var skinIndex = PlayerPrefs.GetInt("skinIndex", 0);
             for (int i = 1; i <= count; i++)
             {
-                a++;
-                if (a > count)
+                skinIndex++;
+                if (skinIndex > count)
                 {
-                    a = 1;
+                    skinIndex = 1;
                 }
-                temp = RewardsTemplate1134.Tem(a.ToString());
+                temp = RewardsTemplate1134.Tem(skinIndex.ToString());
                 if (!CheckIsOwn(temp.itemId))
                 {
-                    PlayerPrefs.SetInt("skinIndex", a);
+                    PlayerPrefs.SetInt("skinIndex", skinIndex);
                     return ItemTemplate.Tem(temp.itemId);
                 }
             }
@@ -484,18 +484,18 @@ public class UserData
             {
                 return 0;
             }
-            var a = PlayerPrefs.GetInt("skinIndex", 1);
+            var skinIndex = PlayerPrefs.GetInt("skinIndex", 1);
             for (int i = 1; i <= 5; i++)
             {
-                a++;
-                if (a > 6)
+                skinIndex++;
+                if (skinIndex > 6)
                 {
-                    a = 2;
+                    skinIndex = 2;
                 }
-                if (!CheckSkin(a))
+                if (!CheckSkin(skinIndex))
                 {
-                    PlayerPrefs.SetInt("skinIndex", a);
-                    return a;
+                    PlayerPrefs.SetInt("skinIndex", skinIndex);
+                    return skinIndex;
                 }
             }
             return 0;
