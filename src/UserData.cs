@@ -668,7 +668,7 @@ public class UserData
         return PlayerPrefs.GetInt("MT_LevelCnt" + levelId, 0) == PlayerPrefs.GetInt("MT_LevelPass" + levelId, 0);
     }
 
-    public int maxUnlockLevel { get { int v = PlayerPrefs.GetInt(KEY.MAX_UNLOCK_LEVEL.ToString(), 0);return v; }
+    public int maxUnlockLevel { get { return PlayerPrefs.GetInt(KEY.MAX_UNLOCK_LEVEL.ToString(), 0); }
         set {
             PlayerPrefs.SetInt(KEY.MAX_UNLOCK_LEVEL.ToString(), value);
         }
