@@ -775,9 +775,9 @@ public class UserData
         SendMtTaver("dailyReward", LevelType.MAX_UNLOCK_LEVEL, (int)action);
     }
 
-    public void SendIapMT(IapAction action, IapType tem, string failReason, int from)
+    public void SendIapMT(IapAction action, IapType type, string failReason, int from)
     {
-        SendMtTaver("iap", LevelType.MAX_UNLOCK_LEVEL, (int)action, (int)tem, failReason, from);
+        SendMtTaver("iap", LevelType.MAX_UNLOCK_LEVEL, (int)action, (int)type, failReason, from);
     }
     public void SendPayMT(int from,string key,string price)
     {
