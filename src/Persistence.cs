@@ -33,8 +33,7 @@ public class Persistence : MonoBehaviour
     {
         // Any scene other than GAMESCENE loads DressScene.
         int index = scene == API.Scene.GAMESCENE ? 0 : 1;
-        var asy= SceneManager.LoadSceneAsync(index==0?"GameScene":"DressScene");
-        yield return asy;
+        yield return SceneManager.LoadSceneAsync(index==0?"GameScene":"DressScene");
         // The callback runs only after the scene has finished loading.
         if(null!=action)
             action();
