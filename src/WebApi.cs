@@ -205,8 +205,7 @@ public class WebApi : MonoBehaviour
                         // stored values stay.
                         if (type == 1)
                         {
-                            int fupTyppe = int.Parse(Version["forced"].ToString());
-                            GameSetting.SetConfig(forced, fupTyppe);
+                            GameSetting.SetConfig(forced, int.Parse(Version["forced"].ToString()));
                             GameSetting.SetConfig(downUrl, Version["url"].ToString());
                         }
 
