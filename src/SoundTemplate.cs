@@ -61,15 +61,15 @@ public class SoundTemplate
 		// The group prefix is built from every argument, each followed by ":". For example,
 		// Lis("SFX") gives "SFX:" and Lis("SFX","1001a") gives "SFX:1001a:". The trailing colon
 		// lets a whole key be matched as a group of one.
-		string fk=string.Empty;
+		string key=string.Empty;
         foreach (var a in keys)
         {
 			// A null argument throws NullReferenceException here, before any entry is scanned.
 			// Non-string arguments are turned into text with ToString, so a number such as 1084
 			// builds the same prefix as the string "1084".
-			fk+=a.ToString()+":";
+			key+=a.ToString()+":";
 		}
-		List<SoundTemplate> l=new List<SoundTemplate>();
+		List<SoundTemplate> lis=new List<SoundTemplate>();
 		// Every call scans the whole table, because Dictionary has no prefix index. The list order
 		// is the dictionary's enumeration order, which Dictionary does not specify. It is not the
 		// order of the Add calls in Dic.
@@ -80,16 +80,16 @@ public class SoundTemplate
 			// "SFX:1084a:", so it returns the single SFX:1084 entry and not SFX:1084a.
 			// Lis("SFX","1146") returns nothing, because no key is exactly SFX:1146. The
 			// SFX:1146a, SFX:1146b and similar keys have one longer segment.
-			if((kv.Key.ToString()+":").StartsWith(fk))
+			if((kv.Key.ToString()+":").StartsWith(key))
             {
 				// The list holds the same instances that are stored in msData. A field changed
 				// through the list is changed for every later Lis, Tem or Dic caller.
-				l.Add(kv.Value);
+				lis.Add(kv.Value);
 			}
 		}
 		// When nothing matches, a new empty list is returned, never null. Each call returns a
 		// fresh list, so the caller may add to it or remove from it without touching the table.
-		return l;
+		return lis;
 	}
     
     /// <summary>
@@ -4809,10 +4809,10 @@ public class SoundTemplate
         // For example, Tem("SFX", 1084) gives "SFX:1084", which is exact and case-sensitive under
         // the dictionary's default string comparer. It does not find SFX:1084a, and "sfx:1084"
         // finds nothing.
-        string fk=sb.ToString();
+        string key=sb.ToString();
         // This is an exact match on the whole joined key, with no prefix or segment search. Use
         // Lis for groups.
-        if(msData.TryGetValue(fk,out var m))
+        if(msData.TryGetValue(key,out var m))
             return m;
 		// A missing key returns null rather than throwing, so callers must check the result before
 		// reading its fields.
