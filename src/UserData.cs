@@ -699,8 +699,7 @@ public class UserData
         currGameCnt++;
         afterBackgroundGameCnt++;
         _startGameSeconds = Utils.GetCurrTimeStamp();
-        var dress = string.Empty;
-        dress = string.Format("{0};{1};{2}", GetEquipConfigName(DressType.hair), GetEquipConfigName(DressType.cloth), GetEquipConfigName(DressType.shoes));
+        var dress = string.Format("{0};{1};{2}", GetEquipConfigName(DressType.hair), GetEquipConfigName(DressType.cloth), GetEquipConfigName(DressType.shoes));
         SendMtTaver("levelStart", LevelType.CURR_LEVEL, (int)currType, step, dress);
         DeltaDNAEventHelper.TrackLevelStartEvent(level);
     }
