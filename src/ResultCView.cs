@@ -122,11 +122,11 @@ public class ResultCView : BaseView
         {
             StartCoroutine(DelayIns());
         }
-        bool flag = UserData.Single.CheckActiveItem();
+        bool isHasItem = UserData.Single.CheckActiveItem();
         // On the first pass of every third level counted from 1000, with an active skin item, the
         // bar shows 100%. The gift box then flies to the centre and opens ChangeSkinView, and this
         // branch does not call ShowBtns.
-        if ((currLevel - 1000) % 3 == 0 && UserData.Single.IsFirstPass(currLevel) && flag)
+        if ((currLevel - 1000) % 3 == 0 && UserData.Single.IsFirstPass(currLevel) && isHasItem)
         {
             ItemTemplate it = UserData.Single.GetActiveItem();
             skinProgress.fillAmount = 1f;
@@ -145,20 +145,20 @@ public class ResultCView : BaseView
         else
         {
             boxEff.gameObject.SetActive(false);
-            if (flag)
+            if (isHasItem)
             {
                 // The remainder 0 to 2 gives the progress toward the next skin. For example,
                 // maxUnlockLevel 1003 gives 2, so the fill is 0.66 and the text reads "66%". At 0
                 // the bar is hidden.
-                int num = (UserData.Single.maxUnlockLevel - 1001) % 3;
-                if (num == 0)
+                int showSkinLevel = (UserData.Single.maxUnlockLevel - 1001) % 3;
+                if (showSkinLevel == 0)
                 {
                     skinProgress.transform.parent.gameObject.SetActive(false);
                 }
                 else
                 {
-                    skinProgress.fillAmount = (float)num * 0.33f;
-                    skinProgressTex.text = num * 33 + "%";
+                    skinProgress.fillAmount = showSkinLevel * 0.33f;
+                    skinProgressTex.text = showSkinLevel * 33 + "%";
                 }
             }
             else
@@ -178,20 +178,20 @@ public class ResultCView : BaseView
         goldTex.text = pass_Level_Gold.ToString();
         doubleCntTex.text = "x" + Define.Vedio_Double;
         doubleValueTex.text = (pass_Level_Gold * Define.Vedio_Double).ToString();
-        UserData single = UserData.Single;
+        UserData userData = UserData.Single;
         // Branch maps record the pass and leave currLevel unchanged. Otherwise, once every level
         // is unlocked, a random earlier level is chosen instead of incrementing.
         if (UserData.isBranchMap)
         {
-            single.PassBranch(UserData.currBranchTemplete, Map.currRoomId);
+            userData.PassBranch(UserData.currBranchTemplete, Map.currRoomId);
         }
-        else if (single.maxUnlockLevel - 1000 > single.maxLevelCnt)
+        else if (userData.maxUnlockLevel - 1000 > userData.maxLevelCnt)
         {
-            single.currLevel = GetRandomLevel();
+            userData.currLevel = GetRandomLevel();
         }
         else
         {
-            single.currLevel++;
+            userData.currLevel++;
         }
     }
 
@@ -328,29 +328,29 @@ public class ResultCView : BaseView
 
     private int GetRandomLevel()
     {
-        UserData single = UserData.Single;
+        UserData userData = UserData.Single;
         List<int> list = new List<int>();
-        int maxLevelCnt = single.maxLevelCnt;
-        int currLevel = single.currLevel;
-        int num = 1000 + maxLevelCnt;
-        int num2 = 10;
-        int num3 = 0;
+        int maxLevelCnt = userData.maxLevelCnt;
+        int currLevel = userData.currLevel;
+        int maxLevel = 1000 + maxLevelCnt;
+        int top = 10;
+        int lastLevel = 0;
         for (int i = 1; i <= 10; i++)
         {
             // Each candidate is 11 to 20 levels ahead. Past the last level it wraps back by
             // maxLevelCnt, and results of 1005 or below are pushed up by 5. For example, with
             // maxLevelCnt 100 and currLevel 1090, i=1 gives 1101, which is over 1100, so it
             // becomes 1001 and then 1006.
-            num3 = currLevel + i + num2;
-            if (num3 > num)
+            lastLevel = currLevel + i + top;
+            if (lastLevel > maxLevel)
             {
-                num3 -= maxLevelCnt;
-                if (num3 <= 1005)
+                lastLevel -= maxLevelCnt;
+                if (lastLevel <= 1005)
                 {
-                    num3 += 5;
+                    lastLevel += 5;
                 }
             }
-            list.Add(num3);
+            list.Add(lastLevel);
         }
         // Random.Range with int arguments excludes the upper bound, so the index is 0 to 8 and one
         // of the first nine candidates is returned.
