@@ -48,9 +48,8 @@ public class SigninView : BaseView
             items[i] = SignItem.Create(conTf.GetChild(i));
             items[i].gold = awards[i];
             items[i].day = i + 1;
-            // The state values are set by number: 0 for days already claimed, 1 for today, 2 for
-            // days still to come.
-            items[i].state = (SignItem.State)(i < awardIndex ? 0 : (i == awardIndex ? 1 : 2));
+            // HasAward for days already claimed, Award for today, UnAward for days still to come.
+            items[i].state = i < awardIndex ? SignItem.State.HasAward : (i == awardIndex ? SignItem.State.Award : SignItem.State.UnAward);
         }
 
         doubleText.text = (awards[awardIndex] * 2).ToString();
