@@ -29,11 +29,6 @@ public class StoriesView : BaseView
 	PageView pv;
 	LoopLayoutGrid adsLlg;
 
-	static ED_Void sl;
-	static System.Action sm;
-	static System.Action sn;
-	static UnityEngine.Events.UnityAction so;
-
 	void Awake()
     {
 		closeIsDestroy = false;
@@ -66,7 +61,7 @@ public class StoriesView : BaseView
         // item templates shrink by the same ratio. Example: 1080x2340 gives p = 0.4615, so scale
         // is about 0.824 and a 500-wide cell becomes about 412.
         float p = Screen.width * 1.0f / Screen.height;
-        float scale = (p * 1.0f / 0.55979455f);
+        float scale = p / 0.55979455f;
 
         // Wider screens keep their authored sizes; the scale is never above 1 here.
         if (Screen.width * 1.0f / Screen.height < 0.55979455f)
