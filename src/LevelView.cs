@@ -51,9 +51,9 @@ public class LevelView : BaseView
 
         // Screens narrower than about 0.5598 width/height shrink cells, spacing and the item
         // template by the same ratio; at 0.5 the scale is about 0.893.
-        if ((float) Screen.width / (float) Screen.height < 0.55979455f)
+        if ((float) Screen.width / Screen.height < 0.55979455f)
         {
-            var wScale = ((float) Screen.width / (float) Screen.height) / 0.55979455f;
+            var wScale = (float) Screen.width / Screen.height / 0.55979455f;
 
             llg.cellSize = new Vector2(size.x * wScale, size.y * wScale);
             llg.spacing = new Vector2(space.x * wScale, space.y * wScale);
