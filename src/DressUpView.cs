@@ -121,7 +121,6 @@ public class DressUpView : BaseView
                 // Key built as type + "_0" + index, so index 4 of a type gives "<type>_04"; an
                 // index of 10 or more gives "_010".
                 string nextKey = type + "_0" + index;
-                ItemTemplate config = ItemTemplate.Tem(nextKey);
                 UserData.Single.SendSaveFurniture(nextKey);
             }
         }
@@ -188,7 +187,6 @@ public class DressUpView : BaseView
                     return;
                 }
                 currSelectDress = config;
-                string[] currentDress = config.ContainsParts.Split(',');
 
 
                 //添加装束时先判断是否已有，皮肤解锁顺序：先解锁顺序
