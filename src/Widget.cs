@@ -12,19 +12,19 @@ public class Widget
     #region HomeAni
     public class HomeAni
     {
-        Animator ani1, ani2, ani3, ani4, ani5, ani6, ani7, ani8;
+        Animator logoAni, startAni, leftUpAni, levelAni, noAdsAni, levelTexAni, decorationAni, dressAni;
 
         public static HomeAni Create(Transform trs)
         {
             HomeAni home = new HomeAni();
-            home.ani1 = trs.Find("logoCon").GetComponent<Animator>();
-            home.ani2 = trs.Find("Start").GetComponent<Animator>();
-            home.ani3 = trs.Find("LeftUp").GetComponent<Animator>();
-            home.ani4 = trs.Find("Level").GetComponent<Animator>();
-            home.ani5 = trs.Find("NoAds").GetComponent<Animator>();
-            home.ani6 = trs.Find("LevelTex").GetComponent<Animator>();
-            home.ani7 = trs.Find("DecorationButton").GetComponent<Animator>();
-            home.ani8 = trs.Find("DressButton").GetComponent<Animator>();
+            home.logoAni = trs.Find("logoCon").GetComponent<Animator>();
+            home.startAni = trs.Find("Start").GetComponent<Animator>();
+            home.leftUpAni = trs.Find("LeftUp").GetComponent<Animator>();
+            home.levelAni = trs.Find("Level").GetComponent<Animator>();
+            home.noAdsAni = trs.Find("NoAds").GetComponent<Animator>();
+            home.levelTexAni = trs.Find("LevelTex").GetComponent<Animator>();
+            home.decorationAni = trs.Find("DecorationButton").GetComponent<Animator>();
+            home.dressAni = trs.Find("DressButton").GetComponent<Animator>();
             return home;
         }
 
@@ -34,14 +34,14 @@ public class Widget
         /// </summary>
         public void Open(bool isShow)
         {
-            if (ani1.gameObject.activeSelf) { ani1.Play(isShow ? "reset" : "start", 0, 0f); }
-            if (ani2.gameObject.activeSelf) { ani2.Play(isShow ? "reset" : "start", 0, 0f); }
-            if (ani3.gameObject.activeSelf) { ani3.Play(isShow ? "reset" : "start", 0, 0f); }
-            if (ani4.gameObject.activeSelf) { ani4.Play(isShow ? "reset" : "start", 0, 0f); }
-            if (ani5.gameObject.activeSelf) { ani5.Play(isShow ? "reset" : "start", 0, 0f); }
-            if (ani6.gameObject.activeSelf) { ani6.Play(isShow ? "reset" : "start", 0, 0f); }
-            if (ani7.gameObject.activeSelf) { ani7.Play(isShow ? "reset" : "start", 0, 0f); }
-            if (ani8.gameObject.activeSelf) { ani8.Play(isShow ? "reset" : "start", 0, 0f); }
+            if (logoAni.gameObject.activeSelf) { logoAni.Play(isShow ? "reset" : "start", 0, 0f); }
+            if (startAni.gameObject.activeSelf) { startAni.Play(isShow ? "reset" : "start", 0, 0f); }
+            if (leftUpAni.gameObject.activeSelf) { leftUpAni.Play(isShow ? "reset" : "start", 0, 0f); }
+            if (levelAni.gameObject.activeSelf) { levelAni.Play(isShow ? "reset" : "start", 0, 0f); }
+            if (noAdsAni.gameObject.activeSelf) { noAdsAni.Play(isShow ? "reset" : "start", 0, 0f); }
+            if (levelTexAni.gameObject.activeSelf) { levelTexAni.Play(isShow ? "reset" : "start", 0, 0f); }
+            if (decorationAni.gameObject.activeSelf) { decorationAni.Play(isShow ? "reset" : "start", 0, 0f); }
+            if (dressAni.gameObject.activeSelf) { dressAni.Play(isShow ? "reset" : "start", 0, 0f); }
         }
     }
     #endregion
