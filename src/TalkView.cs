@@ -20,7 +20,7 @@ public class TalkView : BaseView
 	float delay;
 	Vector3 offerPos = Vector3.up * 7.1f;
 
-	string temStr = string.Empty;
+	string content = string.Empty;
 	Transform follow;
 
 	void Awake()
@@ -67,7 +67,7 @@ public class TalkView : BaseView
 		while (i < tips.Length)
 		{
 			arr = tips[i].Split(':');
-			temStr = arr[0];
+			content = arr[0];
 			if (arr.Length > 1)
 			{
 				delay = float.Parse(arr[1], CultureInfo.InvariantCulture);
@@ -78,8 +78,8 @@ public class TalkView : BaseView
 			//偏移处理
 			if (arr.Length > 2)
 			{
-				var temV3 = arr[2].Split('_');
-				offerPos = new Vector3(float.Parse(temV3[0], CultureInfo.InvariantCulture), float.Parse(temV3[1], CultureInfo.InvariantCulture), 0);
+				var offsetParts = arr[2].Split('_');
+				offerPos = new Vector3(float.Parse(offsetParts[0], CultureInfo.InvariantCulture), float.Parse(offsetParts[1], CultureInfo.InvariantCulture), 0);
 				// Called right away so the bubble moves to the new offset before it is drawn.
 				Update();
 			}
@@ -102,24 +102,24 @@ public class TalkView : BaseView
 			// bg is hidden first and turned back on below for each kind of entry.
 			bg.gameObject.SetActive(false);
 
-			if (temStr.StartsWith("@"))
+			if (content.StartsWith("@"))
 			{
-				temStr = temStr.Substring(1);
-				tipImg.sprite = Resources.Load<Sprite>(string.Format("UI/Emoji/{0}", temStr));
+				content = content.Substring(1);
+				tipImg.sprite = Resources.Load<Sprite>(string.Format("UI/Emoji/{0}", content));
 				tip.gameObject.SetActive(false);
 				tipImg.gameObject.SetActive(true);
 				bg.gameObject.SetActive(true);
 			}
-			else if (temStr.StartsWith("$"))
+			else if (content.StartsWith("$"))
 			{
-				tip.text = temStr.Substring(1);
+				tip.text = content.Substring(1);
 				tip.gameObject.SetActive(true);
 				tipImg.gameObject.SetActive(false);
 				bg.gameObject.SetActive(true);
 			}
 			else
 			{
-				var s = Common.GetString(temStr);
+				var s = Common.GetString(content);
 				// A missing string key shows "undefined" rather than an empty bubble.
 				tip.text = (s == string.Empty) ? "undefined" : s;
 				tip.gameObject.SetActive(true);
