@@ -62,10 +62,6 @@ public class CrossPromoView : MonoBehaviour
         }
     }
 
-    public CrossPromoView()
-    {
-    }
-
     /// <summary>
     /// Creates one instance; DontDestroyOnLoad keeps it across scene loads, so later calls reuse
     /// it.

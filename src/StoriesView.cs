@@ -17,10 +17,6 @@ public class StoriesView : BaseView
 	Transform adsItem;
     Transform scrolCon;
 	Transform con;
-		public StoriesView()
-		{
-		}
-
 	RectTransform scroCon;
 	RectTransform scrollPoint;
 	LoopLayoutGrid llg;
