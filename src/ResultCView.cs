@@ -68,39 +68,39 @@ public class ResultCView : BaseView
     {
         // The view is kept and reused when closed, so Init must reset the click flags and button
         // visibility each time it is shown.
-        base.closeIsDestroy = false;
-        CrossPromo = base.transform.Find("CrossPromoView").GetComponent<RectTransform>();
+        closeIsDestroy = false;
+        CrossPromo = transform.Find("CrossPromoView").GetComponent<RectTransform>();
         CrossPromoa = CrossPromo.Find("a");
         CrossPromob = CrossPromo.Find("b");
         CrossPromoc = CrossPromo.Find("c");
-        CrossPromoViewipad = base.transform.Find("CrossPromoViewipad").GetComponent<RectTransform>();
+        CrossPromoViewipad = transform.Find("CrossPromoViewipad").GetComponent<RectTransform>();
         CrossPromoViewipada = CrossPromoViewipad.Find("a");
         CrossPromoViewipadb = CrossPromoViewipad.Find("b");
         CrossPromoViewipadc = CrossPromoViewipad.Find("c");
-        CrossPromoViewiponeX = base.transform.Find("CrossPromoViewiponeX").GetComponent<RectTransform>();
+        CrossPromoViewiponeX = transform.Find("CrossPromoViewiponeX").GetComponent<RectTransform>();
         CrossPromoViewiponeXa = CrossPromoViewiponeX.Find("a");
         CrossPromoViewiponeXb = CrossPromoViewiponeX.Find("b");
         CrossPromoViewiponeXc = CrossPromoViewiponeX.Find("c");
-        boxEff = base.transform.Find("libao");
-        doubleBtn = base.transform.Find("btns/Double");
-        goldTex = base.transform.Find("Gold/Text").GetComponent<Text>();
-        doubleCntTex = base.transform.Find("btns/Double/cnt/Text").GetComponent<Text>();
-        doubleValueTex = base.transform.Find("btns/Double/value").GetComponent<Text>();
-        contiune = base.transform.Find("btns/Continue");
-        reset = base.transform.Find("btns/Reset");
-        skinProgress = base.transform.Find("skinProgress/Image").GetComponent<Image>();
-        skinProgressTex = base.transform.Find("skinProgress/Text").GetComponent<Text>();
-        EventHandle.RegistEvent<EventHandle.Click>(base.transform.Find("Home"), OnHome);
+        boxEff = transform.Find("libao");
+        doubleBtn = transform.Find("btns/Double");
+        goldTex = transform.Find("Gold/Text").GetComponent<Text>();
+        doubleCntTex = transform.Find("btns/Double/cnt/Text").GetComponent<Text>();
+        doubleValueTex = transform.Find("btns/Double/value").GetComponent<Text>();
+        contiune = transform.Find("btns/Continue");
+        reset = transform.Find("btns/Reset");
+        skinProgress = transform.Find("skinProgress/Image").GetComponent<Image>();
+        skinProgressTex = transform.Find("skinProgress/Text").GetComponent<Text>();
+        EventHandle.RegistEvent<EventHandle.Click>(transform.Find("Home"), OnHome);
         EventHandle.RegistEvent<EventHandle.Click>(contiune, OnContinue);
         EventHandle.RegistEvent<EventHandle.Click>(reset, OnReset);
-        EventHandle.RegistEvent<EventHandle.Click>(base.transform.Find("SingleContinue"), OnContinue);
+        EventHandle.RegistEvent<EventHandle.Click>(transform.Find("SingleContinue"), OnContinue);
         EventHandle.RegistEvent<EventHandle.Click>(doubleBtn, OnDouble);
         // OnEnable also runs on this message, so the cross-promo can be re-shown without
         // re-enabling the view.
         MsgHandle.Instance.Add(Define.Msg.SHOW_RESULT_CROSS, OnEnable);
         // Spins endlessly for the lifetime of the object, because it is set up once in Awake and
         // not in Init.
-        base.transform.Find("goldBg").DOLocalRotate(new Vector3(0, 0, 360), 3, RotateMode.LocalAxisAdd).SetLoops(-1).SetEase(Ease.Linear);
+        transform.Find("goldBg").DOLocalRotate(new Vector3(0, 0, 360), 3, RotateMode.LocalAxisAdd).SetLoops(-1).SetEase(Ease.Linear);
     }
 
     public override void Init(params object[] args)
@@ -174,7 +174,7 @@ public class ResultCView : BaseView
         isClickReset = false;
         // Granted before currLevel changes.
         GoldView.AddGold(pass_Level_Gold, goldTex.transform.parent.GetComponent<RectTransform>(), UserData.CoinChange.GameSuccess);
-        Utils.SetUIGrey(base.transform.Find("btns/Double"), false, true);
+        Utils.SetUIGrey(transform.Find("btns/Double"), false, true);
         goldTex.text = pass_Level_Gold.ToString();
         doubleCntTex.text = "x" + Define.Vedio_Double;
         doubleValueTex.text = (pass_Level_Gold * Define.Vedio_Double).ToString();
@@ -286,8 +286,8 @@ public class ResultCView : BaseView
                     // The base reward was already granted in Init, so only (multiplier - 1) more
                     // is added. With 50 gold and a multiplier of 3, that is 50 + 100 = 150, which
                     // matches doubleValueTex.
-                    GoldView.AddGold(pass_Level_Gold * (Define.Vedio_Double - 1), base.transform.Find("btns/Double/Gold").GetComponent<RectTransform>(), UserData.CoinChange.CoinDouble);
-                    Utils.SetUIGrey(base.transform.Find("btns/Double"), true, true);
+                    GoldView.AddGold(pass_Level_Gold * (Define.Vedio_Double - 1), transform.Find("btns/Double/Gold").GetComponent<RectTransform>(), UserData.CoinChange.CoinDouble);
+                    Utils.SetUIGrey(transform.Find("btns/Double"), true, true);
                     DeltaDNAEventHelper.TrackRewardedVideoEvent(RenveVanHelper.Level, AdsManager.ERewardVideoType.LevelWin.ToString(), UserData.RewardType.Coins.ToString(), pass_Level_Gold * (Define.Vedio_Double - 1));
                 }
                 else
