@@ -229,8 +229,8 @@ public class ResManager : MonoBehaviour
 
     static void LoadNextIDRes(int id)
     {
-        int num = WebApi.GetDownloadStageCount();
-        for (int i = 0; i < num; i++)
+        int stageCount = WebApi.GetDownloadStageCount();
+        for (int i = 0; i < stageCount; i++)
         {
             id++;
             LoadRes(id, false);
