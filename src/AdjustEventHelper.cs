@@ -5,7 +5,6 @@ using com.adjust.sdk.purchase;
 
 class AdjustEventHelper
 {
-    private static System.Action<AdjustAttribution> pt;
     private static string PURCHASE_EVENT_TOKEN = "YOUR_ADJUST_PURCHASE_EVENT_TOKEN";
 
     public AdjustEventHelper()

@@ -847,7 +847,6 @@ public class UserData
 
 
 
-    static GllobalDelegate<GameStartType> qe;
     /// <summary>
     /// 购买
     /// </summary>
