@@ -34,7 +34,7 @@ public class DecorationChange : MonoBehaviour
     void ResetScale()
     {
         var sourceAspect = SourceWidth / SourceHight;
-        var screenAspect = (float)Screen.width / (float)Screen.height;
+        var screenAspect = (float)Screen.width / Screen.height;
         var stretch = screenAspect / sourceAspect;
 
         if (stretch > 1)
